@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class UnlockSpriteLockList : MonoBehaviour
+{
+    public string unlockEventName = "event_unlock_level";
+
+    private void Start()
+    {
+    }
+
+    private void OnEnable()
+    {
+        Messenger.AddListener(unlockEventName, OnUnlockEvent);
+    }
+
+    private void OnDisable()
+    {
+        Messenger.RemoveListener(unlockEventName, OnUnlockEvent);
+    }
+
+    private void OnUnlockEvent()
+    {
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            var child = transform.GetChild(i);
+            var lockSprite = child.GetComponent<SpriteTouchLock>();
+            if (lockSprite != null)
+            {
+                lockSprite.Unlock(false);
+            }
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+using DG.Tweening;
+
+public class CommUIButtonController : MonoBehaviour
+{
+	void Start()
+	{
+		
+	}
+
+	public void OnClickHomeButton()
+	{
+		Loading.Create("HomePage", 1f);
+	}
+
+	public void OnClickMapButton()
+	{
+		ConfirmPopUpController m_CpuControllter = ConfirmPopUpController.CreateAlert();
+		m_CpuControllter.Show (string.Empty, x => {
+			if (x) {
+				Loading.Create ("MapPage", 0f); 
+			}
+		});
+	}
+
+	public void OnClickShareButton()
+	{
+		BasePopUp.Show<SharePopUp> ("SharePopUp", null);
+	}
+
+	public void OnClickStore()
+	{
+		BasePopUp.Show<IapPopUp> ("IapPopUp", null);
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class HiddenContent : MonoBehaviour 
+{	
+	public Transform[] hiddenContent;
+
+	void Start () 
+	{
+
+	}
+}
