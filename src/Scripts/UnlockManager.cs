@@ -1,6 +1,4 @@
 using System;
-using PathologicalGames;
-using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using I2.Loc;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

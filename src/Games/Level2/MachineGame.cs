@@ -244,7 +244,7 @@ namespace Level2
                     eggTool.DOAnchorPosX(width, 3).SetEase(Ease.OutBack).OnComplete(() =>
                     {
 
-                        LevelPageManager.Instance.uiController.ShowHandTip(eggTool.position, eggCollider.transform.position);
+                        LevelPageManager.Instance.uiController.ShowHandTip(eggTool.position, eggCollider.transform.position, 1f);
                         eggCollider.gameObject.SetActive(true);
                         eggTool.GetComponent<UGUIDrag>().enabled = true;
                     });

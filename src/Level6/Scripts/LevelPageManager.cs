@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Reflection;
-using PathologicalGames;
 
 namespace Level1
 {

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using PathologicalGames;
-using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using Bone2D;

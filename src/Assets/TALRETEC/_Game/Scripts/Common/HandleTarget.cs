@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class HandleTarget : MonoBehaviour {
+    public bool userBool;
+    public float userFloat;
+}
