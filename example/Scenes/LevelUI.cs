@@ -24,7 +24,6 @@ public static partial class Kit
         var next = UI("NextBtn", ui, 540, -280);
         next.gameObject.AddComponent<Image>();
         next.gameObject.AddComponent<UITouchScale>();
-        next.gameObject.SetActive(false);
         var hand = UI("HandUITip", ui);
         Image("Hand", hand);
         hand.gameObject.SetActive(false);

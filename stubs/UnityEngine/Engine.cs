@@ -43,6 +43,7 @@ namespace UnityEngine
                 if (!g.isPrefab) comps.Add(rt);
                 return rt;
             }
+            if (typeof(UI.Graphic).IsAssignableFrom(t)) Add(g, typeof(RectTransform)); // Graphic's [RequireComponent(typeof(RectTransform))]
             var c = (Component)Activator.CreateInstance(t, true);
             if (t.Assembly != typeof(Engine).Assembly) Object.InitFields(c);
             c.go = g;

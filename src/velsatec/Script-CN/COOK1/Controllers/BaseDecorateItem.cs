@@ -9,20 +9,6 @@ public class BaseDecorateItem : MonoBehaviour
     public SpriteRenderer baseDisplay;
     public Bone2D.Slot colorSlot;
     [Header("Pattern: a sprite, or a slot of patterns")]
-    [SerializeField]
-    SpriteRenderer m_Pattern;
+    public SpriteRenderer pattern;
     public Bone2D.Slot patternSlot;
-
-    // Set to null: no pattern shown; the renderer stays for the next one.
-    public SpriteRenderer pattern
-    {
-        get { return m_Pattern; }
-        set
-        {
-            if (value == null)
-                m_Pattern.sprite = null;
-            else
-                m_Pattern = value;
-        }
-    }
 }

@@ -374,7 +374,7 @@ public class BaseDecoratePopupController : BasePopUp
         {
             if (index == -1)
             {
-                baseDecorateItem.pattern = null;
+                baseDecorateItem.pattern.sprite = null;
                 return;
             }
 
