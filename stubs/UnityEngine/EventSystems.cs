@@ -99,6 +99,7 @@ namespace UnityEngine
             var pos = Screen(Center(g));
             Input.mousePosition = pos;
             Input.held = Input.down = true;
+            if (g && g.GetComponent<UI.Graphic>() is UI.Graphic gr && !gr.raycastTarget) g = null; // the ray passes through it
             target = g;
             data = new PointerEventData(EventSystem.current) { position = pos, pressPosition = pos, eligibleForClick = true };
             var press = Handler<IPointerDownHandler>(g);

@@ -1,0 +1,109 @@
+// The alert, check-list, reward and count-down popups that the game loads from Resources.
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    static partial void RegisterPopups()
+    {
+        EngineHost.RegisterPrefab("RestartPopUp", () =>
+        {
+            var root = PopupsAlert("RestartPopUp", out var mask, out var container);
+            var popup = root.gameObject.AddComponent<ConfirmPopUpController>();
+            popup.mask = mask;
+            popup.container = container;
+            popup.txtInfo = Kit.Text("txtInfo", container, "Restart this level?");
+            Kit.Button("Yes", container, popup.OnClickYES, -150, -140);
+            Kit.Button("No", container, popup.OnClickNO, 150, -140);
+            return root.gameObject;
+        });
+        EngineHost.RegisterPrefab("CongratulationPopUp", () =>
+        {
+            var root = PopupsAlert("CongratulationPopUp", out var mask, out var container);
+            var popup = root.gameObject.AddComponent<CongratulationPopUpController>();
+            popup.mask = mask;
+            popup.container = container;
+            popup.txtInfo = Kit.Text("txtInfo", container, "Well done!");
+            mask.gameObject.AddComponent<Button>().onClick.AddListener(popup.OnClickScreen);
+            Kit.Button("Yes", container, popup.OnClickYES, -150, -140);
+            Kit.Button("No", container, popup.OnClickNO, 150, -140);
+            return root.gameObject;
+        });
+        EngineHost.RegisterPrefab("GameTipAlertPop", () =>
+        {
+            var root = PopupsAlert("GameTipAlertPop", out var mask, out var container);
+            var popup = root.gameObject.AddComponent<GameTipPopUpController>();
+            popup.mask = mask;
+            popup.container = container;
+            popup.word = Kit.Text("word", container);
+            Kit.Button("Close", container, popup.OnClickClose, 300, 180);
+            return root.gameObject;
+        });
+        EngineHost.RegisterPrefab("CountDownClock", () =>
+        {
+            var root = Kit.UI("CountDownClock", null, 0, 0, 1280, 720);
+            root.gameObject.AddComponent<CountDownClock>();
+            Kit.Image("Mask", root, 0, 0, 1280, 720).color = Color.black;
+            Kit.Armature(Kit.Go("clock", root), ("1standby", 1f), ("2work", 5f));
+            return root.gameObject;
+        });
+        EngineHost.RegisterPrefab("CheckListPopup", () =>
+        {
+            var root = Kit.UI("CheckListPopup", null, 0, 0, 1280, 720);
+            var popup = root.gameObject.AddComponent<CheckListPopup>();
+            Kit.Image("mask", root, 0, 0, 1280, 720).color = new Color(0, 0, 0, 0.5f);
+            popup.container = Kit.UI("container", root, 0, 0, 900, 600);
+            popup.bg = Kit.Image("bg", popup.container, 0, 0, 900, 600);
+            var steps = new Image[5];
+            for (int i = 0; i < 5; i++) steps[i] = Kit.Image("step" + (i + 1), popup.container, -200, 200 - i * 100, 60, 60);
+            popup.step1 = steps[0];
+            popup.step2 = steps[1];
+            popup.step3 = steps[2];
+            popup.step4 = steps[3];
+            popup.step5 = steps[4];
+            return root.gameObject;
+        });
+        EngineHost.RegisterPrefab("FinishRewardPopUp", () =>
+        {
+            var root = Kit.UI("FinishRewardPopUp", null, 0, 0, 1280, 720);
+            var popup = root.gameObject.AddComponent<FinishRewardPopUp>();
+            var c = popup.container = Kit.UI("container", root, 0, 0, 1280, 720);
+            popup.bg = Kit.Image("bg", c, 0, 0, 1280, 720);
+            popup.spinContent = Kit.Image("wheel", c, 0, 0, 500, 500);
+            popup.content = Kit.UI("content", popup.spinContent.transform, 0, 0, 500, 500);
+            // reward i sits at i*60 degrees, so the wheel's turn of -i*60 brings it to the top
+            for (int i = 0; i < 5; i++)
+            {
+                float a = i * 60 * Mathf.Deg2Rad;
+                Kit.Image("reward" + i, popup.content, -180 * Mathf.Sin(a), 180 * Mathf.Cos(a), 120, 120);
+            }
+            var spin = Kit.Button("btnSpin", c, popup.OnClickSpin, 0, 0);
+            popup.btnSpin = spin.GetComponent<Image>();
+            popup.spineCurveEase = new AnimationCurve(new Keyframe(0, 0, 0, 2), new Keyframe(1, 1, 0, 0));
+            popup.particles = new[] { PopupsBurst("spinParticle", c), PopupsBurst("starParticle", c) };
+            popup.finishMask = Kit.Image("finishMask", root, 0, 0, 1280, 720).transform;
+            popup.lightImage = Kit.Image("light", popup.finishMask, 0, 0, 600, 600).transform;
+            popup.finishMask.gameObject.SetActive(false);
+            return root.gameObject;
+        });
+    }
+
+    static RectTransform PopupsAlert(string name, out Image mask, out RectTransform container)
+    {
+        var root = Kit.UI(name, null, 0, 0, 1280, 720);
+        mask = Kit.Image("mask", root, 0, 0, 1280, 720);
+        mask.color = Color.black;
+        container = Kit.UI("container", root, 0, 0, 700, 450);
+        Kit.Image("bg", container, 0, 0, 700, 450);
+        return root;
+    }
+
+    static ParticleSystem PopupsBurst(string name, Transform parent)
+    {
+        var particles = Kit.Particles(name, parent);
+        var main = particles.main;
+        main.playOnAwake = false;
+        main.loop = false;
+        return particles;
+    }
+}
