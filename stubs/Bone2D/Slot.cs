@@ -8,14 +8,14 @@ namespace Bone2D
         [SerializeField] int m_displayIndex;
         [SerializeField] Color m_color = Color.white;
 
-        // The child at that index is shown, the others hidden; -1 hides all.
+        // The child at that index is shown, the others hidden; -1 hides all. A collider child (a tool's target) is no display.
         public int displayIndex
         {
             get { return m_displayIndex; }
             set
             {
                 m_displayIndex = value;
-                for (int i = 0; i < transform.childCount; i++) transform.GetChild(i).gameObject.SetActive(i == value);
+                for (int i = 0; i < transform.childCount; i++) if (!transform.GetChild(i).GetComponent<Collider2D>()) transform.GetChild(i).gameObject.SetActive(i == value);
             }
         }
 

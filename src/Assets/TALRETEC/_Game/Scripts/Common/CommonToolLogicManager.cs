@@ -28,6 +28,16 @@ public class CommonToolLogicManager : MonoBehaviour {
         }
     }
 
+    //the done callback runs on this way back only, not again when the tool comes back later
+    static void OnBack(CollisionTriggerTool tool, Action done) {
+        Action<UGUIDrag> once = null;
+        once = (UGUIDrag obj) => {
+            tool.drager.OnTweenOverAction -= once;
+            done();
+        };
+        tool.drager.OnTweenOverAction += once;
+    }
+
     public void HandleHookTool(CollisionTriggerTool tool, Action doneCallback, float delta = 0.04f) {
 
         //处理箭头指示显示和hide
@@ -108,9 +118,7 @@ public class CommonToolLogicManager : MonoBehaviour {
             tool.RemoveCurrentCollider(() => {
                 tool.drager.BackPosition();
 
-                tool.drager.OnTweenOverAction += (UGUIDrag obj) => {
-                    doneCallback();
-                };
+                OnBack(tool, doneCallback);
 
                 GamePageManager.gamePageInstance.quanpingsmallParticle.transform.position = shineParticlePos;
                 //在此显示对应的小特效
@@ -158,10 +166,10 @@ public class CommonToolLogicManager : MonoBehaviour {
             tool.RemoveCurrentCollider(() => {
                 tool.drager.BackPosition();
 
-                tool.drager.OnTweenOverAction += (UGUIDrag obj) => {
+                OnBack(tool, () => {
                     tool.StopSounds();
                     doneCallback();
-                };
+                });
 
             });
 
@@ -222,10 +230,10 @@ public class CommonToolLogicManager : MonoBehaviour {
             tool.RemoveCurrentCollider(() => {
                 tool.drager.BackPosition();
 
-                tool.drager.OnTweenOverAction += (UGUIDrag obj) => {
+                OnBack(tool, () => {
                     tool.StopSounds();
                     doneCallback();
-                };
+                });
             }, destoryCollider);
 
             GamePageManager.gamePageInstance.quanpingsmallParticle.transform.position = effectPos;
@@ -260,10 +268,10 @@ public class CommonToolLogicManager : MonoBehaviour {
             tool.RemoveCurrentCollider(() => {
                 tool.drager.BackPosition();
 
-                tool.drager.OnTweenOverAction += (UGUIDrag obj) => {
+                OnBack(tool, () => {
                     tool.StopSounds();
                     doneCallback();
-                };
+                });
             }, destoryCollider);
 
             GamePageManager.gamePageInstance.quanpingsmallParticle.transform.position = effectPos;
@@ -322,9 +330,7 @@ public class CommonToolLogicManager : MonoBehaviour {
 
                 tool.drager.BackPosition();
 
-                tool.drager.OnTweenOverAction += (UGUIDrag obj) => {
-                    doneCallback();
-                };
+                OnBack(tool, doneCallback);
             });
         });
     }
