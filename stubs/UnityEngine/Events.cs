@@ -14,15 +14,18 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         [NonSerialized] internal List<Delegate> calls = new();
+        // Listeners bound while a scene or prefab is built stand for the inspector's; only those are copied by Instantiate.
+        [NonSerialized] HashSet<Delegate> persistent = new(ReferenceEqualityComparer.Instance);
         public void RemoveAllListeners() => calls.Clear();
-        protected void Add(Delegate call) => calls.Add(call);
+        protected void Add(Delegate call) { calls.Add(call); if (Engine.building != null || Engine.prefabMode) persistent.Add(call); }
         protected void Remove(Delegate call) => calls.RemoveAll(c => c.Equals(call));
         // Listeners are called from a copy, so one may remove itself (or others) while invoked.
         protected IEnumerable<T> Calls<T>() => calls.ToArray().Cast<T>();
         internal UnityEventBase CloneFor(Dictionary<object, object> map)
         {
             var e = (UnityEventBase)MemberwiseClone();
-            e.calls = calls.Select(c => Object.Rebind(c, map)).ToList();
+            e.calls = calls.Where(persistent.Contains).Select(c => Object.Rebind(c, map)).ToList();
+            e.persistent = new(e.calls, ReferenceEqualityComparer.Instance);
             return e;
         }
     }
