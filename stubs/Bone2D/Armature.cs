@@ -13,8 +13,6 @@ namespace Bone2D
             public string name;
             public float duration;
 
-            public AnimationData() { }
-
             public AnimationData(string name, float duration)
             {
                 this.name = name;

@@ -13,17 +13,16 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
+    // DOTween's own numbers: EaseManager reads the curve family and In/Out/InOut off them.
     public enum Ease
     {
-        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
-        InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, InExpo, OutExpo, InOutExpo,
-        InCirc, OutCirc, InOutCirc, InElastic, OutElastic, InOutElastic, InBack, OutBack, InOutBack,
-        InBounce, OutBounce, InOutBounce
+        Unset, Linear, OutSine = 3, InOutSine, InQuad, OutQuad, InOutQuad,
+        InQuart = 11, OutQuart, InBack = 26, OutBack
     }
 
-    public enum LoopType { Restart, Yoyo }
+    public enum LoopType { Yoyo = 1 }
 
-    public enum RotateMode { Fast, FastBeyond360 }
+    public enum RotateMode { Fast }
 
     public abstract class Tween
     {
@@ -186,22 +185,9 @@ namespace DG.Tweening
             switch (g)
             {
                 case 0: return 1 - (float)Math.Cos(t * Math.PI / 2);
-                case 5: return t == 0 ? 0 : (float)Math.Pow(2, 10 * (t - 1));
-                case 6: return 1 - (float)Math.Sqrt(1 - t * t);
-                case 7: return t == 0 || t == 1 ? t : -(float)(Math.Pow(2, 10 * (t - 1)) * Math.Sin((t - 1.075) * 2 * Math.PI / 0.3));
                 case 8: return t * t * (2.70158f * t - 1.70158f);
-                case 9: return 1 - OutBounce(1 - t);
                 default: return (float)Math.Pow(t, g + 1);
             }
-        }
-
-        static float OutBounce(float t)
-        {
-            if (t < 1 / 2.75f) return 7.5625f * t * t;
-            if (t < 2 / 2.75f) { t -= 1.5f / 2.75f; return 7.5625f * t * t + 0.75f; }
-            if (t < 2.5f / 2.75f) { t -= 2.25f / 2.75f; return 7.5625f * t * t + 0.9375f; }
-            t -= 2.625f / 2.75f;
-            return 7.5625f * t * t + 0.984375f;
         }
     }
 }

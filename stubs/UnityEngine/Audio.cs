@@ -35,17 +35,8 @@ namespace UnityEngine
             end = Engine.now + clip.length;
             Print(clip, mute ? 0 : volume);
         }
-        public void PlayDelayed(float delay)
-        {
-            if (!Playable(clip)) return;
-            var c = clip;
-            end = Engine.now + delay + c.length;
-            Engine.timers.Add(new Engine.Timer { at = Engine.now + delay, owner = this, act = () => { if (isPlaying && clip == c) Print(c, mute ? 0 : volume); } });
-        }
-        public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1);
         public void PlayOneShot(AudioClip clip, float volumeScale) { if (Playable(clip)) Print(clip, mute ? 0 : volume * volumeScale); }
         public void Stop() => end = -1;
-        public void Pause() => end = -1;
         void OnEnable() { if (playOnAwake) Play(); }
         void OnDisable() => Stop();
     }

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 3.6f;
         public Color backgroundColor { get; set; } = new Color32(49, 77, 121, 5);
         public static Camera main => Engine.comps.OfType<Camera>().FirstOrDefault(c => !c.destroyed && c.enabled && c.CompareTag("MainCamera") && c.gameObject.activeInHierarchy);

@@ -5,10 +5,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction { }
-    public sealed class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float seconds) => this.seconds = seconds; }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
+    public sealed class WaitForSeconds { internal readonly float seconds; public WaitForSeconds(float seconds) => this.seconds = seconds; }
+    public sealed class WaitForEndOfFrame { }
+    public sealed class WaitForFixedUpdate { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -18,16 +17,13 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
         internal bool done, eof;
         internal long frame, eofPass;
         internal double at;
-        internal Coroutine waitFor;
         readonly Stack<IEnumerator> stack = new();
-        List<Coroutine> waiters;
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
@@ -36,7 +32,7 @@ namespace UnityEngine
                 Debug.LogError($"Coroutine couldn't be started because the the game object '{owner.name}' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = owner, root = routine };
+            var c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             Engine.coroutines.Add(c);
             c.Resume();
@@ -46,7 +42,7 @@ namespace UnityEngine
         // Runs to the next yield and records what it waits for.
         internal void Resume()
         {
-            eof = false; waitFor = null; at = 0;
+            eof = false; at = 0;
             while (stack.Count > 0)
             {
                 var top = stack.Peek();
@@ -58,11 +54,6 @@ namespace UnityEngine
                 switch (top.Current)
                 {
                     case IEnumerator e: stack.Push(e); continue;
-                    case Coroutine c:
-                        if (c.done) continue;
-                        waitFor = c;
-                        (c.waiters ??= new()).Add(this);
-                        break;
                     case WaitForSeconds w: at = Engine.now + w.seconds; break;
                     case WaitForEndOfFrame: eof = true; eofPass = Engine.eofPass; break;
                 }
@@ -70,10 +61,9 @@ namespace UnityEngine
                 return;
             }
             done = true;
-            if (waiters != null) foreach (var w in waiters) if (!w.done) w.Resume();
         }
 
-        internal bool Ready => !done && !eof && waitFor == null && Engine.frame > frame && Engine.now >= at - 1e-6;
+        internal bool Ready => !done && !eof && Engine.frame > frame && Engine.now >= at - 1e-6;
         internal bool ReadyAtEndOfFrame => !done && eof && eofPass < Engine.eofPass;
         internal void Stop() { done = true; stack.Clear(); }
     }

@@ -9,8 +9,6 @@ namespace UnityEngine
 {
     internal static class Engine
     {
-        internal class Timer { public double at; public Object owner; public Action act; }
-
         internal static readonly List<GameObject> objects = new();
         internal static readonly List<Component> comps = new();
         internal static List<Component> building;
@@ -19,11 +17,10 @@ namespace UnityEngine
         internal static double now;
         internal static readonly List<(Object obj, double at)> destroys = new();
         internal static readonly List<Coroutine> coroutines = new();
-        internal static readonly List<Timer> timers = new();
         internal static readonly Dictionary<string, Action> scenes = new();
         internal static readonly Dictionary<string, Func<GameObject>> prefabs = new();
         internal static readonly Dictionary<string, GameObject> builtPrefabs = new();
-        internal static string pendingScene, sceneName = "";
+        internal static string pendingScene;
         static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new();
 
         internal static Component Add(GameObject g, Type t)
@@ -119,7 +116,6 @@ namespace UnityEngine
                     Kill(g);
                     g.transform.parentT?.kids.Remove(g.transform);
                     break;
-                case Transform: Debug.LogError("Destroying the transform component is not allowed."); break;
                 case Component c:
                     if (c is Behaviour b) { Disable(b); StopCoroutines(b); if (b.awake) Send(b, "OnDestroy"); }
                     c.go.comps.Remove(c);
@@ -152,10 +148,6 @@ namespace UnityEngine
             if (Pointer.mouseDown && Input.held) Pointer.mouseDown.SendMessage("OnMouseDrag", SendMessageOptions.DontRequireReceiver);
             foreach (var b in snap) if (Live(b) && b.started) Send(b, "Update");
             foreach (var c in coroutines.ToArray()) if (c.Ready && c.owner) c.Resume();
-            foreach (var t in timers.ToArray())
-                if (!t.owner) timers.Remove(t);
-                else if (now >= t.at - 1e-6) { timers.Remove(t); t.act(); }
-            foreach (var b in snap) if (Live(b) && b.started) Send(b, "LateUpdate");
             eofPass++;
             foreach (var c in coroutines.ToArray()) if (c.ReadyAtEndOfFrame && c.owner) c.Resume();
             coroutines.RemoveAll(c => c.done);
@@ -174,7 +166,6 @@ namespace UnityEngine
         {
             if (!scenes.TryGetValue(name, out var build)) { Debug.LogError($"Scene '{name}' couldn't be loaded because it has not been added to the build settings."); return; }
             foreach (var g in objects.ToArray()) if (!g.destroyed && g.transform.parentT is null && !g.keep) DestroyNow(g);
-            sceneName = name;
             EngineHost.Output?.Invoke("scene " + name);
             var outer = building != null;
             if (!outer) building = new List<Component>();
@@ -196,8 +187,8 @@ namespace UnityEngine
         {
             building = null;
             foreach (var g in objects.ToArray()) if (!g.destroyed && g.transform.parentT is null) DestroyNow(g);
-            objects.Clear(); comps.Clear(); destroys.Clear(); coroutines.Clear(); timers.Clear(); builtPrefabs.Clear();
-            pendingScene = null; sceneName = "";
+            objects.Clear(); comps.Clear(); destroys.Clear(); coroutines.Clear(); builtPrefabs.Clear();
+            pendingScene = null;
             frame = eofPass = 0; now = 0;
             Physics2D.contacts.Clear();
             Pointer.Reset();

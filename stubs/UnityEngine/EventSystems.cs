@@ -6,32 +6,21 @@ using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler { }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IBeginDragHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler { void OnEndDrag(PointerEventData eventData); }
 
-    public class BaseEventData
+    public class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public enum InputButton { Left, Right, Middle }
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public PointerEventData(EventSystem eventSystem) { }
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
         public bool dragging { get; set; }
-        public InputButton button { get; set; }
-        public int pointerId { get; set; } = -1;
         public GameObject pointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
-        public Camera pressEventCamera => Camera.main;
         internal bool eligibleForClick;
     }
 
@@ -98,7 +87,7 @@ namespace UnityEngine
         {
             var pos = Screen(Center(g));
             Input.mousePosition = pos;
-            Input.held = Input.down = true;
+            Input.held = true;
             if (g && g.GetComponent<UI.Graphic>() is UI.Graphic gr && !gr.raycastTarget) g = null; // the ray passes through it
             target = g;
             data = new PointerEventData(EventSystem.current) { position = pos, pressPosition = pos, eligibleForClick = true };
@@ -113,11 +102,9 @@ namespace UnityEngine
 
         internal static void Move(Vector3 screen)
         {
-            var d = (Vector2)(screen - Input.mousePosition);
             Input.mousePosition = screen;
             if (!Input.held || data == null) return;
             data.position = screen;
-            data.delta = d;
             if (!data.pointerDrag) return;
             if (!data.dragging)
             {
@@ -139,7 +126,6 @@ namespace UnityEngine
             Input.up = true;
             if (data != null)
             {
-                data.delta = Vector2.zero;
                 Exec<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
                 var over = target && Over(target, Input.mousePosition) ? target : null;
                 if (data.eligibleForClick && data.pointerPress && data.pointerPress == Handler<IPointerClickHandler>(over))

@@ -35,7 +35,6 @@ namespace UnityEngine
             self = value;
             if (before != activeInHierarchy) Engine.Activated(this, !before);
         }
-        public bool CompareTag(string tag) => this.tag == tag;
 
         public Component AddComponent(Type componentType) => Engine.Add(this, componentType);
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -46,7 +45,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive) => Below(includeInactive).OfType<T>().FirstOrDefault();
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Below(includeInactive).OfType<T>().ToArray();
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
         public T GetComponentInParent<T>(bool includeInactive) => Above(includeInactive).OfType<T>().FirstOrDefault();
 
         IEnumerable<Component> Below(bool inactive)
@@ -63,7 +61,6 @@ namespace UnityEngine
                     foreach (var c in t.gameObject.comps.ToArray()) yield return c;
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -89,6 +86,5 @@ namespace UnityEngine
             return null;
         }
         public static GameObject FindGameObjectWithTag(string tag) => Engine.objects.FirstOrDefault(g => !g.destroyed && g.tag == tag && g.activeInHierarchy);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
     }
 }

@@ -25,28 +25,20 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) => Destroy(obj, 0);
         public static void Destroy(Object obj, float t) { if (obj is not null) Engine.destroys.Add((obj, Engine.now + t)); }
-        public static void DontDestroyOnLoad(Object target) { var g = target as GameObject ?? (target as Component)?.gameObject; if (g is not null) g.keep = true; }
+        public static void DontDestroyOnLoad(Object target) { if (target is GameObject g) g.keep = true; }
 
-        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => FindObjectsOfType(typeof(T), includeInactive).Cast<T>().ToArray();
         static Object[] FindObjectsOfType(Type type, bool includeInactive)
         {
-            IEnumerable<Object> all = type == typeof(GameObject) ? Engine.objects : Engine.comps;
-            return all.Where(o => type.IsInstanceOfType(o) && !o.destroyed && (includeInactive || (o as GameObject ?? ((Component)o).gameObject).activeInHierarchy)).ToArray();
+            return Engine.comps.Where(o => type.IsInstanceOfType(o) && !o.destroyed && (includeInactive || o.gameObject.activeInHierarchy)).ToArray();
         }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null, default);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null, default);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays, null, default);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, true, position, rotation);
+        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original);
 
-        internal virtual Object CloneAsset() => (Object)MemberwiseClone();
-
-        static Object Clone(Object src, Transform parent, bool stays, Vector3? pos, Quaternion rot)
+        static Object Clone(Object src)
         {
             if (src == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (src is not GameObject && src is not Component) { var a = src.CloneAsset(); a.name = src.name + "(Clone)"; return a; }
             var from = src as GameObject ?? ((Component)src).gameObject;
             var outer = Engine.building != null;
             if (!outer) Engine.building = new List<Component>();
@@ -56,9 +48,8 @@ namespace UnityEngine
             root.name = from.name + "(Clone)";
             foreach (var (s, d) in pairs) CopyFields(s, d, map);
             var t = root.transform;
-            if (pos != null) { t.SetParent(parent, false); t.position = pos.Value; t.rotation = rot; }
-            else if (parent != null && !stays) t.SetParent(parent, false);
-            else { t.position = from.transform.position; t.eulerAngles = from.transform.eulerAngles; if (parent != null) t.SetParent(parent, true); }
+            t.position = from.transform.position;
+            t.eulerAngles = from.transform.eulerAngles;
             if (!outer) Engine.EndBuild();
             return (Object)map[src];
         }

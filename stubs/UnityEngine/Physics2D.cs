@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
-        public static int GetMask(params string[] layerNames) => layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l);
     }
 
     public abstract class Collider2D : Behaviour
@@ -40,13 +39,9 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        public const int AllLayers = -1, DefaultRaycastLayers = -5;
         internal static readonly HashSet<(Collider2D, Collider2D)> contacts = new();
 
         static IEnumerable<Collider2D> Colliders => Engine.comps.OfType<Collider2D>().Where(c => c.Live);
-        public static Collider2D OverlapPoint(Vector2 point) => OverlapPoint(point, DefaultRaycastLayers);
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask) => OverlapPointAll(point, layerMask).FirstOrDefault();
-        public static Collider2D[] OverlapPointAll(Vector2 point) => OverlapPointAll(point, DefaultRaycastLayers);
         public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask) =>
             Colliders.Where(c => (layerMask & 1 << c.gameObject.layer) != 0 && c.OverlapPoint(point)).OrderBy(c => c.transform.position.z).ToArray();
 

@@ -15,24 +15,19 @@ namespace UnityEngine
         internal static IEnumerable<KeyValuePair<string, object>> All => P.OrderBy(p => p.Key, System.StringComparer.Ordinal);
 
         public static void SetInt(string key, int value) => P[key] = value;
-        public static void SetFloat(string key, float value) => P[key] = value;
         public static void SetString(string key, string value) => P[key] = value ?? "";
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => P.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0);
-        public static float GetFloat(string key, float defaultValue) => P.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => P.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => P.ContainsKey(key);
-        public static void DeleteKey(string key) => P.Remove(key);
         public static void DeleteAll() => P.Clear();
 
         public static void Save()
         {
             var sb = new StringBuilder();
             foreach (var (k, v) in All)
-                sb.Append(v is int ? 'i' : v is float ? 'f' : 's').Append('\t').Append(Esc(k)).Append('\t')
-                  .Append(Esc(v is float f ? f.ToString("R", CultureInfo.InvariantCulture) : v.ToString())).Append('\n');
+                sb.Append(v is int ? 'i' : 's').Append('\t').Append(Esc(k)).Append('\t').Append(Esc(v.ToString())).Append('\n');
             File.WriteAllText(FilePath, sb.ToString());
         }
 
@@ -45,7 +40,7 @@ namespace UnityEngine
                 var f = line.Split('\t');
                 if (f.Length != 3) continue;
                 string k = Unesc(f[1]), v = Unesc(f[2]);
-                prefs[k] = f[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) : f[0] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : v;
+                prefs[k] = f[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) : v;
             }
         }
 

@@ -6,13 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class TextAsset : Object
-    {
-        readonly byte[] data;
-        public TextAsset(string text) => data = System.Text.Encoding.UTF8.GetBytes(text);
-        internal TextAsset(byte[] bytes) => data = bytes;
-        public string text => System.Text.Encoding.UTF8.GetString(data);
-    }
+    public class TextAsset : Object { }
 
     public static class Resources
     {
@@ -21,26 +15,25 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
         static Object Load(string path, Type t)
         {
-            if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) || t == typeof(Object))
+            if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
                 var g = Engine.Prefab(path);
-                return t == typeof(GameObject) || t == typeof(Object) ? g : g ? g.GetComponent(t) : null;
+                return t == typeof(GameObject) ? g : g ? g.GetComponent(t) : null;
             }
             if (assets.TryGetValue((t, path), out var a)) return a;
             var dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path) ?? "");
             var file = Directory.Exists(dir) ? Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(path)) : null;
-            a = t == typeof(AudioClip) ? new AudioClip() : t == typeof(TextAsset) ? new TextAsset(file != null ? File.ReadAllBytes(file) : new byte[0])
-                : t == typeof(Texture2D) || t == typeof(Texture) || t == typeof(Sprite) ? Image(file, path, t) : null;
+            a = t == typeof(AudioClip) ? new AudioClip() : t == typeof(Sprite) ? Image(file, path) : null;
             if (a is null) return null;
             a.name = path;
             return assets[(t, path)] = a;
         }
 
-        static Object Image(string file, string path, Type t)
+        static Object Image(string file, string path)
         {
             var tex = new Texture2D(100, 100) { name = path };
             if (file != null) tex.LoadImage(File.ReadAllBytes(file));
-            return t == typeof(Sprite) ? Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f)) : tex;
+            return Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
         }
     }
 }

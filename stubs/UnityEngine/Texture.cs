@@ -15,11 +15,6 @@ namespace UnityEngine
         public virtual int height => h;
     }
 
-    public class Shader : Object
-    {
-        public static Shader Find(string name) => new() { name = name };
-    }
-
     public class Texture2D : Texture
     {
         Color[] px;
@@ -31,8 +26,6 @@ namespace UnityEngine
         void Reinitialize(int width, int height) { w = width; h = height; px = new Color[width * height]; }
         public Color GetPixel(int x, int y) => px[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) px[y * width + x] = color; }
-        public Color[] GetPixels() => (Color[])px.Clone();
-        public void SetPixels(Color[] colors) => Array.Copy(colors, px, px.Length);
         public void SetPixels32(Color32[] colors) { for (int i = 0; i < px.Length; i++) px[i] = colors[i]; }
         public void Apply() { }
         // The screen holds nothing but the main camera's background colour.
@@ -55,7 +48,6 @@ namespace UnityEngine
                 }
             return d;
         }
-        public byte[] EncodeToJPG() => EncodeToJPG(75);
         public byte[] EncodeToJPG(int quality)
         {
             using var ms = new MemoryStream();
@@ -76,37 +68,28 @@ namespace UnityEngine
                 }
             return true;
         }
-        internal override Object CloneAsset() { var t = (Texture2D)base.CloneAsset(); t.px = (Color[])px.Clone(); return t; }
     }
 
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100;
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude = 0, SpriteMeshType meshType = SpriteMeshType.Tight) =>
-            new() { texture = texture, rect = rect, pivot = Vector2.Scale(pivot, rect.size), pixelsPerUnit = pixelsPerUnit, name = texture ? texture.name : "" };
+            new() { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture ? texture.name : "" };
     }
 
     public class Material : Object
     {
-        readonly Dictionary<string, object> props;
-        public Material(Shader shader) { props = new(); name = shader ? shader.name : ""; }
+        readonly Dictionary<string, object> props = new();
         public void SetFloat(string name, float value) => props[name] = value;
     }
 
-    public class Renderer : Component
+    public class SpriteRenderer : Component
     {
-        public bool enabled { get; set; } = true;
-        public Material material { get; set; }
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
-    }
-
-    public class SpriteRenderer : Renderer
-    {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
         public bool flipX { get; set; }

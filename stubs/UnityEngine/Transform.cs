@@ -21,7 +21,6 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get => Norm(le); set => le = value; }
         public Vector3 position { get => parentT is null ? lp : parentT.TransformPoint(lp); set => lp = parentT is null ? value : parentT.InverseTransformPoint(value); }
         public Vector3 eulerAngles { get => Norm(WorldEuler); set => le = parentT is null ? value : value - parentT.WorldEuler; }
-        public Quaternion rotation { get => Quaternion.Euler(eulerAngles); set => eulerAngles = value.eulerAngles; }
         public Vector3 lossyScale => parentT is null ? ls : Vector3.Scale(parentT.lossyScale, ls);
         internal Vector3 WorldEuler => parentT is null ? le : parentT.WorldEuler + le;
 
@@ -68,9 +67,7 @@ namespace UnityEngine
         internal Transform Child(string name, bool activeOnly) => kids.Find(k => k.go.name == name && (!activeOnly || k.go.activeSelf));
 
         List<Transform> Siblings => parentT?.kids;
-        public int GetSiblingIndex() => Siblings?.IndexOf(this) ?? 0;
         public void SetSiblingIndex(int index) { var s = Siblings; if (s == null) return; s.Remove(this); s.Insert(Math.Clamp(index, 0, s.Count), this); }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         internal virtual void CopyFrom(Transform t) { lp = t.lp; ls = t.ls; le = t.le; }

@@ -8,23 +8,6 @@ using UnityEngine.EventSystems;
 namespace UnityEngine
 {
     public sealed class Canvas : Behaviour { }
-
-    public static class RectTransformUtility
-    {
-        // The canvas lies in the world: a null camera (an overlay canvas's) means the main camera.
-        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
-        {
-            worldPoint = cam ? cam.ScreenToWorldPoint(screenPoint) : Pointer.World(screenPoint);
-            worldPoint.z = rect.position.z;
-            return true;
-        }
-        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
-        {
-            ScreenPointToWorldPointInRectangle(rect, screenPoint, cam, out var w);
-            localPoint = rect.InverseTransformPoint(w);
-            return true;
-        }
-    }
 }
 
 namespace UnityEngine.UI
@@ -36,23 +19,20 @@ namespace UnityEngine.UI
         public bool raycastTarget { get; set; } = true;
         public virtual Material material { get; set; }
         public RectTransform rectTransform => transform as RectTransform;
-        public virtual void SetNativeSize() { }
     }
 
-    public abstract class MaskableGraphic : Graphic { }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite { get; set; }
-        public override void SetNativeSize() { if (sprite && rectTransform) rectTransform.sizeDelta = sprite.rect.size * (100 / sprite.pixelsPerUnit); }
+        public void SetNativeSize() { if (sprite && rectTransform) rectTransform.sizeDelta = sprite.rect.size * (100 / sprite.pixelsPerUnit); }
     }
 
-    public class RawImage : MaskableGraphic
+    public class RawImage : Graphic
     {
         public Texture texture { get; set; }
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         public string text { get; set; } = "";
         public int fontSize { get; set; } = 14;
@@ -71,7 +51,7 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick { get; set; } = new();
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && interactable) onClick.Invoke();
+            if (IsActive() && interactable) onClick.Invoke();
         }
     }
 
@@ -103,7 +83,7 @@ namespace UnityEngine.UI
         }
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && interactable) isOn = !isOn;
+            if (IsActive() && interactable) isOn = !isOn;
         }
         void OnEnable() { if (m_Group) m_Group.RegisterToggle(this); }
         void OnDisable() { if (m_Group) m_Group.UnregisterToggle(this); }
@@ -130,22 +110,17 @@ namespace UnityEngine.UI
         public RectOffset padding { get; set; } = new();
     }
 
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
-    {
-        public float spacing { get; set; }
-    }
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    public class HorizontalLayoutGroup : LayoutGroup { }
+    public class VerticalLayoutGroup : LayoutGroup { }
 
     public class GridLayoutGroup : LayoutGroup
     {
         public Vector2 cellSize { get; set; } = new(100, 100);
-        public Vector2 spacing { get; set; }
     }
 
     public class AspectRatioFitter : UIBehaviour
     {
-        public enum AspectMode { None, WidthControlsHeight, HeightControlsWidth, FitInParent, EnvelopeParent }
+        public enum AspectMode { FitInParent = 3 }
         public AspectMode aspectMode { get; set; }
         public float aspectRatio { get; set; } = 1;
     }
