@@ -11,20 +11,11 @@ public static partial class Scenes
         {
             var star = Kit.UI("UGUIStar", null);
             star.gameObject.AddComponent<Particle2DUGUI>();
-            FrameworkBurst(Kit.Particles("Stars", star), false);
-            FrameworkBurst(Kit.Particles("Glow", star), false);
+            Kit.Burst("Stars", star, 1);
+            Kit.Burst("Glow", star, 1);
             return star.gameObject;
         });
         // plays once when made, then GameIndicatior plays it again
-        EngineHost.RegisterPrefab("EatParticle", () => FrameworkBurst(Kit.Particles("EatParticle", null), true).gameObject);
-    }
-
-    static ParticleSystem FrameworkBurst(ParticleSystem ps, bool playOnAwake)
-    {
-        var main = ps.main;
-        main.loop = false;
-        main.duration = 1;
-        main.playOnAwake = playOnAwake;
-        return ps;
+        EngineHost.RegisterPrefab("EatParticle", () => Kit.Burst("EatParticle", null, 1, true).gameObject);
     }
 }

@@ -83,6 +83,28 @@ public static partial class Kit
     public static ParticleSystem Particles(string name, Transform parent)
         => Go(name, parent).AddComponent<ParticleSystem>();
 
+    // A one-off effect: no loop, and it waits for Play unless playOnAwake.
+    public static ParticleSystem Burst(string name, Transform parent, float duration = 5, bool playOnAwake = false)
+    {
+        var particles = Particles(name, parent);
+        var main = particles.main;
+        main.loop = false;
+        main.duration = duration;
+        main.playOnAwake = playOnAwake;
+        return particles;
+    }
+
+    // A full-screen popup's shell: a black mask and a container with its background.
+    public static RectTransform Alert(string name, out Image mask, out RectTransform container)
+    {
+        var root = UI(name, null, 0, 0, 1280, 720);
+        mask = Image("mask", root, 0, 0, 1280, 720);
+        mask.color = Color.black;
+        container = UI("container", root, 0, 0, 700, 450);
+        Image("bg", container, 0, 0, 700, 450);
+        return root;
+    }
+
     public static T Box<T>(T on, float w, float h) where T : Component
     {
         var box = on.gameObject.AddComponent<BoxCollider2D>();

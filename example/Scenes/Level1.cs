@@ -11,7 +11,7 @@ public static partial class Scenes
         EngineHost.RegisterPrefab("SharePopUp", Level1SharePopUp);
         EngineHost.RegisterPrefab("IapPopUp", () => Level1Store("IapPopUp", false));
         EngineHost.RegisterPrefab("MiniIapPopup", () => Level1Store("MiniIapPopup", true));
-        EngineHost.RegisterPrefab("IconParticle", () => Level1Burst("IconParticle", null, true).gameObject);
+        EngineHost.RegisterPrefab("IconParticle", () => Kit.Burst("IconParticle", null, 5, true).gameObject);
     }
 
     static void Level1Build()
@@ -19,9 +19,9 @@ public static partial class Scenes
         Kit.Camera();
         var canvas = Kit.Canvas();
         var page = Kit.Go("LevelPageManager").AddComponent<LevelPageManager>();
-        page.clickParticle = Level1Burst("clickParticle", canvas);
-        page.toyParticle = Level1Burst("toyParticle", canvas);
-        page.quanpingsmallParticle = Level1Burst("quanpingsmallParticle", canvas);
+        page.clickParticle = Kit.Burst("clickParticle", canvas);
+        page.toyParticle = Kit.Burst("toyParticle", canvas);
+        page.quanpingsmallParticle = Kit.Burst("quanpingsmallParticle", canvas);
 
         // the game view waits inactive until the page starts the game
         var view = Kit.UI("GameView", canvas, 0, 0, 1280, 720).gameObject.AddComponent<GameViewController>();
@@ -38,7 +38,7 @@ public static partial class Scenes
         page.baseGameViewController = view;
 
         var ui = Kit.LevelUI<GameUIController>(canvas, c => c.OnShareButtonClick);
-        ui.small = Level1Burst("small", ui.transform);
+        ui.small = Kit.Burst("small", ui.transform);
         page.baseGameUIController = ui;
     }
 
@@ -53,15 +53,6 @@ public static partial class Scenes
             ("crack_to_toy", 1f), ("toy_cheer", 1f), ("toy_standby", 2f));
         toyEgg.eggStyleSlot = Kit.Slot("eggStyle", armature.transform, 4);
         toyEgg.toyStyleSlot = Kit.Slot("toyStyle", armature.transform, 10);
-    }
-
-    static ParticleSystem Level1Burst(string name, Transform parent, bool playOnAwake = false)
-    {
-        var particles = Kit.Particles(name, parent);
-        var main = particles.main;
-        main.playOnAwake = playOnAwake;
-        main.loop = false;
-        return particles;
     }
 
     static GameObject Level1SharePopUp()

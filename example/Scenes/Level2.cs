@@ -20,15 +20,15 @@ public static partial class Scenes
         var page = Kit.Go("LevelPageManager").AddComponent<LevelPageManager>();
         page.f4Particle = Kit.Particles("f4", page.transform);
         page.f4Particle.gameObject.SetActive(false);
-        page.f5Particle = L2Burst("f5", page.transform);
+        page.f5Particle = Kit.Burst("f5", page.transform, 1);
         page.f6Particle = Kit.Particles("f6", page.transform);
         page.f6Particle.gameObject.SetActive(false);
-        page.f7Particle = L2Burst("f7", page.transform);
-        page.quanpingsmallParticle = L2Burst("quanpingsmall", page.transform);
+        page.f7Particle = Kit.Burst("f7", page.transform, 1);
+        page.quanpingsmallParticle = Kit.Burst("quanpingsmall", page.transform, 1);
 
         var view = Kit.Go("GameView").AddComponent<GameViewController>();
         page.baseGameViewController = view;
-        view.chooseParticle = L2Burst("ChooseParticle", view.transform);
+        view.chooseParticle = Kit.Burst("ChooseParticle", view.transform, 1);
         var select = Kit.UI("SelectPanel", canvas, 0, 0, 1280, 720);
         view.selectPanel = select;
         view.leftButton = (RectTransform)Kit.Button("CookBtn", select, () => view.SelectGame(0), -800, 0).transform;
@@ -201,16 +201,6 @@ public static partial class Scenes
         page.baseGameUIController = Kit.LevelUI<GameUIController>(canvas);
     }
 
-    static ParticleSystem L2Burst(string name, Transform parent)
-    {
-        var p = Kit.Particles(name, parent);
-        var main = p.main;
-        main.playOnAwake = false;
-        main.loop = false;
-        main.duration = 1;
-        return p;
-    }
-
     static Armature L2Arm(GameObject go, params string[] anims)
     {
         var a = Kit.Armature(go);
@@ -220,9 +210,7 @@ public static partial class Scenes
 
     static Collider2D L2Box(string name, Transform parent, float x, float y, float w, float h)
     {
-        var box = Kit.Go(name, parent, x, y).AddComponent<BoxCollider2D>();
-        box.size = new Vector2(w, h);
-        return box;
+        return Kit.Box(Kit.Go(name, parent, x, y).transform, w, h).GetComponent<Collider2D>();
     }
 
     // A tap target as the scene has it: an image with UITouchScale bound to the handler.

@@ -30,9 +30,9 @@ public static partial class Scenes
         Kit.Camera();
         var canvas = Kit.Canvas();
         var page = Kit.Go("LevelPageManager").AddComponent<Level3.LevelPageManager>();
-        page.clickParticle = Level3Burst("clickParticle", page.transform);
-        page.toyParticle = Level3Burst("toyParticle", page.transform);
-        page.quanpingsmallParticle = Level3Burst("quanpingsmallParticle", page.transform);
+        page.clickParticle = Kit.Burst("clickParticle", page.transform);
+        page.toyParticle = Kit.Burst("toyParticle", page.transform);
+        page.quanpingsmallParticle = Kit.Burst("quanpingsmallParticle", page.transform);
 
         var view = Kit.UI("GameView", canvas, 0, 0, 1280, 720).gameObject.AddComponent<Level3.GameViewController>();
         view.backGround = Kit.Image("backGround", view.transform, 0, 0, 1280, 720).transform;
@@ -52,18 +52,9 @@ public static partial class Scenes
         view.gameObject.SetActive(false);
 
         var ui = Kit.LevelUI<Level3.GameUIController>(canvas, c => c.OnShareButtonClick);
-        ui.small = Level3Burst("small", ui.transform);
+        ui.small = Kit.Burst("small", ui.transform);
         page.baseGameUIController = ui;
         page.baseGameViewController = view;
-    }
-
-    static ParticleSystem Level3Burst(string name, Transform parent)
-    {
-        var ps = Kit.Particles(name, parent);
-        var main = ps.main;
-        main.playOnAwake = false;
-        main.loop = false;
-        return ps;
     }
 
     // A ShareEgg: toyegg (armature) with its style slots; the DIY one with eggs_1/diyegg (wrap, hat and tag slots), capsule and toy.

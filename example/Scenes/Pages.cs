@@ -12,7 +12,7 @@ public static partial class Scenes
         EngineHost.RegisterScene("MapPage", PagesMap);
         EngineHost.RegisterPrefab("Loading", PagesLoading);
         EngineHost.RegisterPrefab("BlockLayer2", () => Kit.Image("BlockLayer2", null, 0, 0, 1280, 720).gameObject);
-        EngineHost.RegisterPrefab("ConfirmPopUp", PagesConfirm);
+        EngineHost.RegisterPrefab("ConfirmPopUp", () => PagesConfirm("ConfirmPopUp", "Are you sure?"));
         EngineHost.RegisterPrefab("RateUsPopUp", PagesRateUs);
     }
 
@@ -29,15 +29,14 @@ public static partial class Scenes
         return root.gameObject;
     }
 
-    static GameObject PagesConfirm()
+    // ConfirmPopUp, and RestartPopUp with its own text
+    static GameObject PagesConfirm(string name, string text)
     {
-        var root = Kit.UI("ConfirmPopUp", null, 0, 0, 1280, 720);
+        var root = Kit.Alert(name, out var mask, out var container);
         var popup = root.gameObject.AddComponent<ConfirmPopUpController>();
-        popup.mask = Kit.Image("mask", root, 0, 0, 1280, 720);
-        popup.mask.color = Color.black;
-        popup.container = Kit.UI("container", root, 0, 0, 700, 450);
-        Kit.Image("bg", popup.container, 0, 0, 700, 450);
-        popup.txtInfo = Kit.Text("txtInfo", popup.container, "Are you sure?");
+        popup.mask = mask;
+        popup.container = container;
+        popup.txtInfo = Kit.Text("txtInfo", popup.container, text);
         Kit.Button("Yes", popup.container, popup.OnClickYES, -150, -140);
         Kit.Button("No", popup.container, popup.OnClickNO, 150, -140);
         return root.gameObject;
@@ -45,11 +44,10 @@ public static partial class Scenes
 
     static GameObject PagesRateUs()
     {
-        var root = Kit.UI("RateUsPopUp", null, 0, 0, 1280, 720);
+        var root = Kit.Alert("RateUsPopUp", out var mask, out var container);
         var popup = root.gameObject.AddComponent<RateUsPopUp>();
-        Kit.Image("mask", root, 0, 0, 1280, 720).color = new Color(0, 0, 0, 0.5f);
-        popup.container = Kit.UI("container", root, 0, 0, 700, 450);
-        Kit.Image("bg", popup.container, 0, 0, 700, 450);
+        mask.color = new Color(0, 0, 0, 0.5f);
+        popup.container = container;
         Kit.Text("txtInfo", popup.container, "Do you like this game? Rate us!");
         Kit.Button("btnRate", popup.container, popup.OnClickRate, -150, -140);
         Kit.Button("btnLater", popup.container, popup.OnClickLater, 150, -140);
@@ -86,9 +84,7 @@ public static partial class Scenes
         var canvas = Kit.Canvas();
         var buttons = canvas.gameObject.AddComponent<CommUIButtonController>();
         page.btnPlay = PagesButton("btnPlay", canvas, page.OnClickPlay, 0, -200, false);
-        var burst = Kit.Particles("playParticle", page.btnPlay.transform).main;
-        burst.playOnAwake = false;
-        burst.loop = false;
+        Kit.Burst("playParticle", page.btnPlay.transform);
         page.btnPrivacy = PagesButton("btnPrivacy", canvas, page.OnClickPrivacy, -560, 300);
         page.btnReset = PagesButton("btnReset", canvas, page.OnClickReset, -440, 300);
         page.btnRateUs = PagesButton("btnRateUs", canvas, page.OnClickRateus, -320, 300);

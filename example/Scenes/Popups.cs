@@ -6,20 +6,10 @@ public static partial class Scenes
 {
     static partial void RegisterPopups()
     {
-        EngineHost.RegisterPrefab("RestartPopUp", () =>
-        {
-            var root = PopupsAlert("RestartPopUp", out var mask, out var container);
-            var popup = root.gameObject.AddComponent<ConfirmPopUpController>();
-            popup.mask = mask;
-            popup.container = container;
-            popup.txtInfo = Kit.Text("txtInfo", container, "Restart this level?");
-            Kit.Button("Yes", container, popup.OnClickYES, -150, -140);
-            Kit.Button("No", container, popup.OnClickNO, 150, -140);
-            return root.gameObject;
-        });
+        EngineHost.RegisterPrefab("RestartPopUp", () => PagesConfirm("RestartPopUp", "Restart this level?"));
         EngineHost.RegisterPrefab("CongratulationPopUp", () =>
         {
-            var root = PopupsAlert("CongratulationPopUp", out var mask, out var container);
+            var root = Kit.Alert("CongratulationPopUp", out var mask, out var container);
             var popup = root.gameObject.AddComponent<CongratulationPopUpController>();
             popup.mask = mask;
             popup.container = container;
@@ -31,7 +21,7 @@ public static partial class Scenes
         });
         EngineHost.RegisterPrefab("GameTipAlertPop", () =>
         {
-            var root = PopupsAlert("GameTipAlertPop", out var mask, out var container);
+            var root = Kit.Alert("GameTipAlertPop", out var mask, out var container);
             var popup = root.gameObject.AddComponent<GameTipPopUpController>();
             popup.mask = mask;
             popup.container = container;
@@ -80,30 +70,11 @@ public static partial class Scenes
             var spin = Kit.Button("btnSpin", c, popup.OnClickSpin, 0, 0);
             popup.btnSpin = spin.GetComponent<Image>();
             popup.spineCurveEase = new AnimationCurve(new Keyframe(0, 0, 0, 2), new Keyframe(1, 1, 0, 0));
-            popup.particles = new[] { PopupsBurst("spinParticle", c), PopupsBurst("starParticle", c) };
+            popup.particles = new[] { Kit.Burst("spinParticle", c), Kit.Burst("starParticle", c) };
             popup.finishMask = Kit.Image("finishMask", root, 0, 0, 1280, 720).transform;
             popup.lightImage = Kit.Image("light", popup.finishMask, 0, 0, 600, 600).transform;
             popup.finishMask.gameObject.SetActive(false);
             return root.gameObject;
         });
-    }
-
-    static RectTransform PopupsAlert(string name, out Image mask, out RectTransform container)
-    {
-        var root = Kit.UI(name, null, 0, 0, 1280, 720);
-        mask = Kit.Image("mask", root, 0, 0, 1280, 720);
-        mask.color = Color.black;
-        container = Kit.UI("container", root, 0, 0, 700, 450);
-        Kit.Image("bg", container, 0, 0, 700, 450);
-        return root;
-    }
-
-    static ParticleSystem PopupsBurst(string name, Transform parent)
-    {
-        var particles = Kit.Particles(name, parent);
-        var main = particles.main;
-        main.playOnAwake = false;
-        main.loop = false;
-        return particles;
     }
 }
