@@ -1,4 +1,5 @@
 // Small working replacement for DOTween (DG.Tweening): tween settings, tween control and the shortcut extensions.
+using DG.Tweening.Core;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -92,43 +93,32 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
+        // one axis (0: x, 1: y) of a vector property
+        internal static Tweener Axis(object target, DOGetter<Vector3> get, DOSetter<Vector3> set, int axis, float endValue, float duration) =>
+            DOTween.F(target, () => axis == 0 ? get().x : get().y, value =>
+            {
+                var p = get();
+                if (axis == 0) p.x = value; else p.y = value;
+                set(p);
+            }, endValue, duration);
+
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) =>
             DOTween.V3(target, () => target.position, v => target.position = v, endValue, duration);
 
         public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false) =>
-            DOTween.F(target, () => target.position.x, x =>
-            {
-                var p = target.position;
-                p.x = x;
-                target.position = p;
-            }, endValue, duration);
+            Axis(target, () => target.position, v => target.position = v, 0, endValue, duration);
 
         public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false) =>
-            DOTween.F(target, () => target.position.y, y =>
-            {
-                var p = target.position;
-                p.y = y;
-                target.position = p;
-            }, endValue, duration);
+            Axis(target, () => target.position, v => target.position = v, 1, endValue, duration);
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) =>
             DOTween.V3(target, () => target.localPosition, v => target.localPosition = v, endValue, duration);
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false) =>
-            DOTween.F(target, () => target.localPosition.x, x =>
-            {
-                var p = target.localPosition;
-                p.x = x;
-                target.localPosition = p;
-            }, endValue, duration);
+            Axis(target, () => target.localPosition, v => target.localPosition = v, 0, endValue, duration);
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false) =>
-            DOTween.F(target, () => target.localPosition.y, y =>
-            {
-                var p = target.localPosition;
-                p.y = y;
-                target.localPosition = p;
-            }, endValue, duration);
+            Axis(target, () => target.localPosition, v => target.localPosition = v, 1, endValue, duration);
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) =>
             DOTween.V3(target, () => target.localScale, v => target.localScale = v, endValue, duration);
@@ -171,20 +161,10 @@ namespace DG.Tweening
             DOTween.V2(target, () => target.anchoredPosition, v => target.anchoredPosition = v, endValue, duration);
 
         public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration, bool snapping = false) =>
-            DOTween.F(target, () => target.anchoredPosition.x, x =>
-            {
-                var p = target.anchoredPosition;
-                p.x = x;
-                target.anchoredPosition = p;
-            }, endValue, duration);
+            ShortcutExtensions.Axis(target, () => target.anchoredPosition, v => target.anchoredPosition = v, 0, endValue, duration);
 
         public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false) =>
-            DOTween.F(target, () => target.anchoredPosition.y, y =>
-            {
-                var p = target.anchoredPosition;
-                p.y = y;
-                target.anchoredPosition = p;
-            }, endValue, duration);
+            ShortcutExtensions.Axis(target, () => target.anchoredPosition, v => target.anchoredPosition = v, 1, endValue, duration);
 
         public static Tweener DOShakeAnchorPos(this RectTransform target, float duration, float strength = 100, int vibrato = 10,
             float randomness = 90, bool snapping = false, bool fadeOut = true) =>
