@@ -27,8 +27,6 @@ public static partial class Kit
         return rt;
     }
 
-    public static T Add<T>(Component on) where T : Component => on.gameObject.AddComponent<T>();
-
     public static Image Image(string name, Transform parent, float x = 0, float y = 0, float w = 100, float h = 100)
         => UI(name, parent, x, y, w, h).gameObject.AddComponent<Image>();
 

@@ -19,7 +19,7 @@ public abstract class EngineTest
         UnlockManager.full_version = "full_version";
         UnlockManager.all_content = "all_content";
         UnlockManager.no_ads = "no_ads";
-        StorePlugin.Paid = false;
+        StorePlugin.Bought.Clear();
         AdsPlugin.GrantRewardedVideo = false;
         EngineHost.Output = Printed.Add;
     }

@@ -121,7 +121,12 @@ public class FrameworkTests : EngineTest
     public void FirstBarToolsSendHoverAndClickToTheViewController()
     {
         LoadLevel(1, "Knot");
+        var brush = Find(Bar + "BrushTool").GetComponent<CollisionTriggerTool>();
+        brush.startDragVoice = new AudioClip { name = "scissors" };
         Drag(Bar + "BrushTool", "/Knot/Col");
+        brush.gameObject.SetActive(false); // the bar hidden and shown again: the voice is for drags only
+        brush.gameObject.SetActive(true);
+        Assert.Equal(1, Count("sound scissors"));
         Click(Bar + "SpoonTool");
         Drag(Bar + "SpoonTool", "/Knot/Col");
         Drag("/Canvas/UI/Bottom_Anchor/FirstBar/CombTool", "/Knot/Col");

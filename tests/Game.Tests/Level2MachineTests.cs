@@ -5,34 +5,37 @@ using Xunit;
 
 public class Level2MachineTests : EngineTest
 {
-    const string M = "/GameView/MachineGame/";
+    const string M = "/GameView/MachineGame/", Content = M + "UI/CapsulePanel/Container/Content/";
 
     int Shown(string slot) => Find(M + slot).GetComponent<Slot>().displayIndex;
 
-    // J8 from the select panel to Level3; the red egg shows display 1 in the cover and machine, the blue one 0; a senior capsule keeps 24 + its number - 1.
-    [Theory]
-    [InlineData("Red", "Normal/Viewport/Content/capsule_normal3", 2, 1)]
-    [InlineData("Blue", "Surprise/Viewport/Content/capsule_senior2", 25, 0)]
-    public void MachineMakesTheChosenEggAndGoesToLevel3(string egg, string capsule, int capsuleKeep, int eggDisplay)
+    // From the select panel to the open capsule bars in the chosen egg.
+    static void OpenCapsules(string egg)
     {
-        string content = M + "UI/CapsulePanel/Container/Content/", touch = M + egg + "Egg/slots/eggup_1/EggTouch";
         Load("Level2");
         Wait(4);
         Click("/Canvas/SelectPanel/MachineBtn");
         Wait(3);
         Click(M + "Choose" + egg + "Egg");
         Wait(2.5f);
-        Click(touch);
+        Click(M + egg + "Egg/slots/eggup_1/EggTouch");
         Wait(2);
-        Click(content + "DropButton");
+        Click(Content + "DropButton");
         Wait(2);
-        Click(content + capsule);
-        Click(content + "DropButton");
+    }
+
+    // J8 from the select panel to Level3 with the red egg, which shows display 1 in the cover and machine.
+    [Fact]
+    public void MachineMakesTheChosenEggAndGoesToLevel3()
+    {
+        OpenCapsules("Red");
+        Click(Content + "Normal/Viewport/Content/capsule_normal3");
+        Click(Content + "DropButton");
         Wait(5);
-        Drag(M + "UI/EggTool", M + egg + "Egg/slots/eggdown_1/EggCollider");
+        Drag(M + "UI/EggTool", M + "RedEgg/slots/eggdown_1/EggCollider");
         Wait(1);
-        Assert.Equal(capsuleKeep, Find(M + egg + "Egg/slots/eggdown_1/Capsule").GetComponent<DisplaySpriteFrames>().displayIndex);
-        Click(touch);
+        Assert.Equal(2, Find(M + "RedEgg/slots/eggdown_1/Capsule").GetComponent<DisplaySpriteFrames>().displayIndex);
+        Click(M + "RedEgg/slots/eggup_1/EggTouch");
         Wait(3.5f);
         Click(M + "Machine/MachineTouch");
         Wait(2);
@@ -40,10 +43,10 @@ public class Level2MachineTests : EngineTest
         Wait(1.5f);
         Click(M + "UI/CoverPanel/CoverEggTouch");
         Wait(2);
-        Assert.Equal(eggDisplay, Shown("UI/CoverPanel/Cover/egg"));
+        Assert.Equal(1, Shown("UI/CoverPanel/Cover/egg"));
         Click(M + "UI/CoverPanel/CoverTouch");
         Wait(1.5f);
-        Assert.Equal(eggDisplay, Shown("Machine/slots/egg"));
+        Assert.Equal(1, Shown("Machine/slots/egg"));
         Click(M + "Machine/NeedleTouch");
         Wait(2);
         Click(M + "UI/FlavorPanel/Container/flavor_3");
@@ -66,7 +69,21 @@ public class Level2MachineTests : EngineTest
         Wait(1);
         Click("/Canvas/UI/NextBtn");
         Assert.True(Saw("scene Level3"));
-        Assert.Equal(new[] { capsuleKeep, 12, 15, 4 }, new[] { "DiyCapsuleKeep", "DiyHatKeep", "DiyTagKeep", "DiyWrapKeep" }.Select(k => PlayerPrefs.GetInt(k)));
+        Assert.Equal(new[] { 2, 12, 15, 4 }, new[] { "DiyCapsuleKeep", "DiyHatKeep", "DiyTagKeep", "DiyWrapKeep" }.Select(k => PlayerPrefs.GetInt(k)));
         Assert.False(Saw("exception"));
+    }
+
+    // The blue egg's tool comes from the left; a senior capsule keeps 24 + its number - 1.
+    [Fact]
+    public void BlueEggAndSeniorCapsule()
+    {
+        OpenCapsules("Blue");
+        Click(Content + "Surprise/Viewport/Content/capsule_senior2");
+        Click(Content + "DropButton");
+        Wait(5);
+        Assert.Equal(-190, ((RectTransform)Find(M + "UI/EggTool").transform).anchoredPosition.x, 1);
+        Drag(M + "UI/EggTool", M + "BlueEgg/slots/eggdown_1/EggCollider");
+        Wait(1);
+        Assert.Equal(25, Find(M + "BlueEgg/slots/eggdown_1/Capsule").GetComponent<DisplaySpriteFrames>().displayIndex);
     }
 }

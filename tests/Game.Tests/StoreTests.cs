@@ -38,7 +38,14 @@ public class StoreTests : EngineTest
         Assert.False(PlayerPrefs.HasKey(UnlockManager.full_version) || PlayerPrefs.HasKey(UnlockManager.all_content) || PlayerPrefs.HasKey(UnlockManager.no_ads));
         Assert.True(Locked(icon));
 
-        StorePlugin.Paid = true;
+        StorePlugin.Bought.Add(UnlockManager.no_ads); // a restore saves only what was bought
+        Click(store + "btnRestore");
+        Assert.True(Saw("store restore: no_ads"));
+        Assert.Equal(1, PlayerPrefs.GetInt(UnlockManager.no_ads));
+        Assert.False(PlayerPrefs.HasKey(UnlockManager.full_version));
+        Assert.True(Locked(icon));
+
+        StorePlugin.Bought.Add(UnlockManager.full_version);
         Click(store + "btnFullVersion");
         Wait(0.1f);
         Assert.True(Saw("store purchase full_version: paid"));

@@ -12,7 +12,6 @@ public class BaseTool : MonoBehaviour, IPointerClickHandler {
     [Header("Unlock Setting")]
     public string id;
     public LockType lockType = LockType.None;
-    public GameObject lockMark;
     private bool m_locked;
 
     // not Start: CollisionTriggerTool has its own
@@ -45,9 +44,6 @@ public class BaseTool : MonoBehaviour, IPointerClickHandler {
     void SetLocked(bool locked) {
         m_locked = locked;
         GetComponentInChildren<UGUIDrag>(true).enabled = !locked;
-        if (lockMark) {
-            lockMark.SetActive(locked);
-        }
     }
 
     public void OnPointerClick(PointerEventData eventData) {

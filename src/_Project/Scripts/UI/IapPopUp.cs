@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 
 public class IapPopUp : BasePopUp
@@ -12,8 +13,6 @@ public class IapPopUp : BasePopUp
 
 	[HideInInspector]
 	public IapShopType shopType;
-	[HideInInspector]
-	public string videoUnlockId;
 	private Action m_onVideoUnlocked;
 
 	protected override void OnStart()
@@ -33,7 +32,6 @@ public class IapPopUp : BasePopUp
 
 	public void SetVideoUnlockCallback(string id, Action onUnlocked)
 	{
-		videoUnlockId = id;
 		m_onVideoUnlocked = onUnlocked;
 	}
 
@@ -55,14 +53,15 @@ public class IapPopUp : BasePopUp
 	public void OnClickRestore()
 	{
 		AudioManager.Instance.PlaySoundEffect("UI/button_common");
-		PluginManager.Instance.storePlugin.Restore(paid =>
+		PluginManager.Instance.storePlugin.Restore(productIds =>
 		{
-			if (paid)
+			if (productIds.Length > 0)
 			{
-				Save(UnlockManager.full_version);
-				Save(UnlockManager.all_content);
-				Save(UnlockManager.no_ads);
-				DispatchUnlock();
+				foreach (string productId in productIds)
+				{
+					Save(productId);
+				}
+				DispatchUnlock(productIds);
 			}
 			else
 			{
@@ -99,7 +98,7 @@ public class IapPopUp : BasePopUp
 			if (paid)
 			{
 				Save(productId);
-				DispatchUnlock();
+				DispatchUnlock(productId);
 			}
 			else
 			{
@@ -125,8 +124,9 @@ public class IapPopUp : BasePopUp
 		}
 	}
 
-	void DispatchUnlock()
+	void DispatchUnlock(params string[] productIds)
 	{
+		if (productIds.All(id => id == UnlockManager.no_ads)) return; // no ads unlocks no content
 		Messenger.DispatchEvent(GameManager.EVENT_UNLOCK_CONTENT);
 		Messenger.DispatchEvent(GameManager.EVENT_UNLOCK_LEVEL);
 	}

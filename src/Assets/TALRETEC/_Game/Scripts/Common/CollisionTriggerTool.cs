@@ -50,7 +50,10 @@ public class CollisionTriggerTool : BaseTool {
     void OnDragBegin(UGUIDrag drag) {
         ShowTips(true);
         if (startDragVoice != null) {
-            if (m_Audio == null) m_Audio = gameObject.AddComponent<AudioSource>();
+            if (m_Audio == null) {
+                m_Audio = gameObject.AddComponent<AudioSource>();
+                m_Audio.playOnAwake = false;
+            }
             m_Audio.clip = startDragVoice;
             m_Audio.Play();
         }
