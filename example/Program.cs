@@ -66,9 +66,18 @@ public static class Program
         return t.gameObject;
     }
 
+    // The press at the object's centre; where it lands on another object, the host says so.
+    static void Press(GameObject target)
+    {
+        var landed = EngineHost.PointerDown(target);
+        if (landed != target) EngineHost.Output?.Invoke("tap on " + PathOf(target.transform) + " lands on " + (landed ? landed.name : "nothing"));
+    }
+
+    static string PathOf(Transform t) => (t.parent ? PathOf(t.parent) : "") + "/" + t.name;
+
     public static void Click(GameObject target)
     {
-        EngineHost.PointerDown(target);
+        Press(target);
         EngineHost.RunFrame();
         EngineHost.PointerUp();
         EngineHost.RunFrame();
@@ -76,7 +85,7 @@ public static class Program
 
     public static void Drag(GameObject item, GameObject target, int steps = 20)
     {
-        EngineHost.PointerDown(item);
+        Press(item);
         EngineHost.RunFrame();
         Vector3 from = EngineHost.ScreenPosition(item), to = EngineHost.ScreenPosition(target);
         for (int i = 1; i <= steps; i++)

@@ -25,9 +25,11 @@ public static partial class Kit
         next.gameObject.AddComponent<Image>();
         next.gameObject.AddComponent<UITouchScale>();
         var hand = UI("HandUITip", ui);
-        Image("Hand", hand);
+        Image("Hand", hand).raycastTarget = false; // the hands only point: a tap goes to what they point at
         hand.gameObject.SetActive(false);
-        Image("HandClickTip", ui).gameObject.SetActive(false);
+        var clickTip = Image("HandClickTip", ui);
+        clickTip.raycastTarget = false;
+        clickTip.gameObject.SetActive(false);
         return controller;
     }
 }

@@ -15,6 +15,7 @@ public static partial class Scenes
             popup.container = container;
             popup.txtInfo = Kit.Text("txtInfo", container, "Well done!");
             mask.gameObject.AddComponent<Button>().onClick.AddListener(popup.OnClickScreen);
+            popup.txtInfo.raycastTarget = container.Find("bg").GetComponent<Image>().raycastTarget = false; // a tap on the box but its buttons is a tap on the screen
             Kit.Button("Yes", container, popup.OnClickYES, -150, -140);
             Kit.Button("No", container, popup.OnClickNO, 150, -140);
             return root.gameObject;

@@ -1,4 +1,4 @@
-// Stands in for audio: nothing is heard; each clip is printed as it starts ("sound <clip> (volume v)").
+// Stands in for audio: nothing is heard; each clip is printed as it starts ("sound <clip> (volume v)", v as heard: the source's volume times AudioListener.volume).
 using System.Globalization;
 
 namespace UnityEngine
@@ -23,7 +23,7 @@ namespace UnityEngine
         [System.NonSerialized] double end = -1;
         public bool isPlaying => end >= 0 && (loop || Engine.now < end - 1e-6);
 
-        static void Print(AudioClip c, float v) => EngineHost.Output?.Invoke($"sound {c.name} (volume {v.ToString("0.##", CultureInfo.InvariantCulture)})");
+        static void Print(AudioClip c, float v) => EngineHost.Output?.Invoke($"sound {c.name} (volume {(v * AudioListener.volume).ToString("0.##", CultureInfo.InvariantCulture)})");
         bool Playable(AudioClip c)
         {
             if (c && !(enabled && gameObject.activeInHierarchy)) Debug.LogWarning("Can not play a disabled audio source");

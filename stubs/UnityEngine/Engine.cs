@@ -193,6 +193,7 @@ namespace UnityEngine
             Physics2D.contacts.Clear();
             Pointer.Reset();
             Input.Reset();
+            AudioListener.volume = 1;
             PlayerPrefs.Load();
         }
     }

@@ -21,7 +21,8 @@ namespace UnityEngine
         }
 
         public static Vector3 ScreenPosition(GameObject target) => Pointer.Screen(Pointer.Center(target));
-        public static void PointerDown(GameObject target) => Pointer.Down(target);
+        // returns what the press lands on: the target, what is drawn over it, or null
+        public static GameObject PointerDown(GameObject target) { Pointer.Down(target); return Pointer.target; }
         public static void PointerMove(Vector3 screenPosition) => Pointer.Move(screenPosition);
         public static void PointerUp() => Pointer.Up();
         public static void KeyDown(KeyCode key) => Input.keys.Add(key);

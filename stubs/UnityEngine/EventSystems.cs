@@ -73,6 +73,7 @@ namespace UnityEngine
 
         internal static bool Over(GameObject g, Vector3 screen)
         {
+            if (g.transform.lossyScale.x == 0 || g.transform.lossyScale.y == 0) return false; // no area
             var w = World(screen);
             var col = g.GetComponent<Collider2D>();
             if (col && col.enabled) return col.OverlapPoint(w);
@@ -80,15 +81,47 @@ namespace UnityEngine
             return true;
         }
 
-        internal static bool OverUI(Vector3 screen) =>
-            Engine.comps.OfType<Graphic>().Any(gr => gr.isActiveAndEnabled && gr.raycastTarget && gr.GetComponentInParent<Canvas>() && Over(gr.gameObject, screen));
+        static IEnumerable<Graphic> UIAt(Vector3 screen) =>
+            Engine.comps.OfType<Graphic>().Where(gr => gr.isActiveAndEnabled && gr.raycastTarget && gr.GetComponentInParent<Canvas>() && Over(gr.gameObject, screen));
+        internal static bool OverUI(Vector3 screen) => UIAt(screen).Any();
+
+        // Drawing order: a later sibling over an earlier one and all its children, a child over its parent; roots in the order made.
+        static List<int> Order(Transform t)
+        {
+            var key = new List<int>();
+            for (; t.parentT is not null; t = t.parentT) key.Insert(0, t.parentT.kids.IndexOf(t));
+            key.Insert(0, Engine.objects.IndexOf(t.gameObject));
+            return key;
+        }
+        static bool DrawnOver(Transform a, Transform b)
+        {
+            List<int> x = Order(a), y = Order(b);
+            for (int i = 0; i < Math.Min(x.Count, y.Count); i++) if (x[i] != y[i]) return x[i] > y[i];
+            return x.Count > y.Count;
+        }
+        static bool Inside(Transform t, Transform g)
+        {
+            for (; t is not null; t = t.parentT) if (t == g) return true;
+            return false;
+        }
+
+        // What a press at a point aimed at g lands on: g, or the last-drawn raycast-target UI graphic drawn over it there.
+        internal static GameObject Hit(GameObject g, Vector3 screen)
+        {
+            var hit = g && Over(g, screen) && !(g.GetComponent<Graphic>() is Graphic gr && !gr.raycastTarget) ? g : null; // the ray passes through a graphic that is no raycast target
+            Transform top = null;
+            foreach (var ui in UIAt(screen)) if (top is null || DrawnOver(ui.transform, top)) top = ui.transform;
+            if (top is not null && (!hit || !Inside(top, hit.transform) && (!hit.GetComponentInParent<Canvas>(false) || DrawnOver(top, hit.transform)))) return top.gameObject;
+            return hit;
+        }
 
         internal static void Down(GameObject g)
         {
             var pos = Screen(Center(g));
             Input.mousePosition = pos;
             Input.held = true;
-            if (g && g.GetComponent<UI.Graphic>() is UI.Graphic gr && !gr.raycastTarget) g = null; // the ray passes through it
+            var named = g;
+            g = Hit(g, pos);
             target = g;
             data = new PointerEventData(EventSystem.current) { position = pos, pressPosition = pos, eligibleForClick = true };
             var press = Handler<IPointerDownHandler>(g);
@@ -96,8 +129,9 @@ namespace UnityEngine
             else press = Handler<IPointerClickHandler>(g);
             data.pointerPress = press;
             data.pointerDrag = Handler<IDragHandler>(g);
-            var col = g ? g.GetComponent<Collider2D>() : null;
-            if (col && col.enabled && g.activeInHierarchy) { mouseDown = g; g.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver); }
+            // OnMouse messages go to the sprite's collider whatever UI is drawn over it
+            var col = named ? named.GetComponent<Collider2D>() : null;
+            if (col && col.enabled && named.activeInHierarchy && Over(named, pos)) { mouseDown = named; named.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver); }
         }
 
         internal static void Move(Vector3 screen)
@@ -127,7 +161,7 @@ namespace UnityEngine
             if (data != null)
             {
                 Exec<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
-                var over = target && Over(target, Input.mousePosition) ? target : null;
+                var over = Hit(target, Input.mousePosition);
                 if (data.eligibleForClick && data.pointerPress && data.pointerPress == Handler<IPointerClickHandler>(over))
                     Exec<IPointerClickHandler>(data.pointerPress, h => h.OnPointerClick(data));
                 if (data.pointerDrag && data.dragging) Exec<IEndDragHandler>(data.pointerDrag, h => h.OnEndDrag(data));

@@ -13,6 +13,7 @@ public abstract class EngineTest
 
     protected EngineTest()
     {
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "egg-game-tests")); // not the host's saves
         Scenes.RegisterAll();
         EngineHost.Reset();
         PlayerPrefs.DeleteAll();

@@ -39,13 +39,15 @@ public class Level1Tests : EngineTest
         Wait(2);
         Assert.False(Saw("scene MapPage"));
         Click("/Canvas/UI/Right_Top_Anchor/ShareBtn");
-        Wait(1);
+        Wait(1.5f); // the flash over the screen fades
         Assert.NotNull(Find("/Canvas/SharePopUp(Clone)").GetComponent<SharePopUp>());
         Click("/Canvas/SharePopUp(Clone)/container/btnClose");
+        Wait(1);
         Click("/Canvas/UI/Right_Top_Anchor/StoreBtn");
         Wait(1);
         Assert.NotNull(Find("/Canvas/IapPopUp(Clone)").GetComponent<IapPopUp>());
         Click("/Canvas/IapPopUp(Clone)/container/btnClose");
+        Wait(1);
         Click("/Canvas/UI/Left_Top_Anchor/MapBtn");
         Wait(1.5f);
         Click("/Canvas/ConfirmPopUp(Clone)/container/Yes");
@@ -80,8 +82,11 @@ public class Level1Tests : EngineTest
         Assert.Equal("toy_standby", Playing(egg));
         Assert.True(egg.GetComponent<ToyEgg>().isComplete);
         Click(Shown);
+        var other = UnityEngine.Object.FindObjectsOfType<ToyEgg>().First(e => e.gameObject != egg && e.transform.parent.name.StartsWith("Cell"));
+        Program.Click(other.gameObject); // while the egg finishes the blocker is over the grid
+        Assert.True(Saw("lands on BlockLayer2(Clone)"));
         Wait(2.5f);
-        Assert.True(Saw("particle toyParticle play"));
+        Assert.Equal(1, Count("particle toyParticle play"));
         var next = Find(Shown);
         Assert.NotEqual(egg, next);
         Assert.Equal(egg.GetComponent<ToyEgg>().originParent, egg.transform.parent);
@@ -143,7 +148,7 @@ public class Level1Tests : EngineTest
             Click("/Canvas/UI/Right_Top_Anchor/ShareBtn");
             Assert.Null(GameObject.Find("Right_Top_Anchor"));
             Assert.Null(GameObject.Find("Left_Top_Anchor"));
-            Wait(1);
+            Wait(1.5f);
             Assert.NotNull(GameObject.Find("Right_Top_Anchor"));
             Assert.Equal(1, paused);
             const string popup = "/Canvas/SharePopUp(Clone)/container/";

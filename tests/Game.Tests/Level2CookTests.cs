@@ -114,7 +114,7 @@ public class Level2CookTests : EngineTest
         Wait(3);
         Assert.Equal(2, cook.eggsSlot1.displayIndex);
         Click(W + "Eggs/EggsClick");
-        Wait(2.5f);
+        Wait(3.5f);
         Decorate("hat", 4);
         Decorate("tag", 13);
         Decorate("wrap", 6);
@@ -151,7 +151,7 @@ public class Level2CookTests : EngineTest
     {
         var cook = StartCook();
         cook.ShowDecoraPanel();
-        Wait(1);
+        Wait(2.5f); // the interstitial's blocker goes
         var hats = new[] { cook.tire1Slot, cook.tire11Slot, cook.tire21Slot };
         foreach (var (n, slot, index) in new[] { (1, 0, 0), (10, 0, 9), (11, 1, 0), (17, 1, 6), (18, 2, 0), (20, 2, 2) })
         {
@@ -194,7 +194,7 @@ public class Level2CookTests : EngineTest
 
         // next only once hat, tag and wrap are all chosen
         cook.ShowDecoraPanel();
-        Wait(1);
+        Wait(2.5f);
         Decorate("hat", 2);
         Decorate("tag", 2);
         Wait(1);

@@ -70,6 +70,7 @@ public class PagesTests : EngineTest
         PlayerPrefs.SetInt("UnlockRoleIndex", 4);
         PlayerPrefs.SetInt("CurrentLv", 3);
         Load("HomePage");
+        Wait(13); // the buttons show after the opening
         foreach (var answer in new[] { "No", "Yes" })
         {
             Click("/Canvas/btnReset");
@@ -87,6 +88,7 @@ public class PagesTests : EngineTest
     public void RateUsRecordsAndEscapeQuitsOnlyOnYes()
     {
         Load("HomePage");
+        Wait(13); // the buttons show after the opening
         Click("/Canvas/btnRateUs");
         Wait(1);
         Click("/Canvas/RateUsPopUp(Clone)/container/btnRate");
@@ -113,11 +115,11 @@ public class PagesTests : EngineTest
         var sound = "/Canvas/MapUI/Top_Anchor/btnSound";
         Click(sound);
         Assert.Equal(0, PlayerPrefs.GetInt("audio"));
-        Assert.Equal(0, AudioListener.volume);
-        Click(sound);
+        Click(sound); // its own click is played while muted
         Assert.Equal(1, PlayerPrefs.GetInt("audio"));
-        Assert.Equal(1, AudioListener.volume);
+        Assert.Contains("sound UI/button_common (volume 0)", Printed);
         Click("/Canvas/Tap");
+        Assert.Contains("sound Sounds/Effect/map_chosen (volume 1)", Printed);
         Wait(2);
         Assert.Equal(1, PlayerPrefs.GetInt("CurrentLv"));
         Assert.False(Saw("ad MAP_OPEN_BACK"));

@@ -27,6 +27,7 @@ public class StoreTests : EngineTest
     public void J11StoreUnlocksOnlyWhenPaid()
     {
         Load("Level1");
+        Wait(4); // the eggs come in behind a blocker
         var icon = Icon(ToolIconButton.LockType.Iap);
         Assert.True(Locked(icon));
         Program.Click(icon.gameObject); // a locked iap icon opens the store
@@ -61,6 +62,7 @@ public class StoreTests : EngineTest
     public void GrantedVideoUnlocksTheIconFor24Hours()
     {
         Load("Level1");
+        Wait(4); // the eggs come in behind a blocker
         var icon = Icon(ToolIconButton.LockType.Video);
         Program.Click(icon.gameObject);
         Wait(1);
