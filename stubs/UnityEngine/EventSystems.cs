@@ -93,9 +93,8 @@ namespace UnityEngine
             key.Insert(0, Engine.objects.IndexOf(t.gameObject));
             return key;
         }
-        static bool DrawnOver(Transform a, Transform b)
+        static bool DrawnOver(List<int> x, List<int> y)
         {
-            List<int> x = Order(a), y = Order(b);
             for (int i = 0; i < Math.Min(x.Count, y.Count); i++) if (x[i] != y[i]) return x[i] > y[i];
             return x.Count > y.Count;
         }
@@ -110,8 +109,13 @@ namespace UnityEngine
         {
             var hit = g && Over(g, screen) && !(g.GetComponent<Graphic>() is Graphic gr && !gr.raycastTarget) ? g : null; // the ray passes through a graphic that is no raycast target
             Transform top = null;
-            foreach (var ui in UIAt(screen)) if (top is null || DrawnOver(ui.transform, top)) top = ui.transform;
-            if (top is not null && (!hit || !Inside(top, hit.transform) && (!hit.GetComponentInParent<Canvas>(false) || DrawnOver(top, hit.transform)))) return top.gameObject;
+            List<int> topOrder = null;
+            foreach (var ui in UIAt(screen))
+            {
+                var order = Order(ui.transform);
+                if (top is null || DrawnOver(order, topOrder)) { top = ui.transform; topOrder = order; }
+            }
+            if (top is not null && (!hit || !Inside(top, hit.transform) && (!hit.GetComponentInParent<Canvas>(false) || DrawnOver(topOrder, Order(hit.transform))))) return top.gameObject;
             return hit;
         }
 
@@ -120,18 +124,16 @@ namespace UnityEngine
             var pos = Screen(Center(g));
             Input.mousePosition = pos;
             Input.held = true;
-            var named = g;
-            g = Hit(g, pos);
-            target = g;
+            target = Hit(g, pos);
             data = new PointerEventData(EventSystem.current) { position = pos, pressPosition = pos, eligibleForClick = true };
-            var press = Handler<IPointerDownHandler>(g);
+            var press = Handler<IPointerDownHandler>(target);
             if (press != null) Exec<IPointerDownHandler>(press, h => h.OnPointerDown(data));
-            else press = Handler<IPointerClickHandler>(g);
+            else press = Handler<IPointerClickHandler>(target);
             data.pointerPress = press;
-            data.pointerDrag = Handler<IDragHandler>(g);
+            data.pointerDrag = Handler<IDragHandler>(target);
             // OnMouse messages go to the sprite's collider whatever UI is drawn over it
-            var col = named ? named.GetComponent<Collider2D>() : null;
-            if (col && col.enabled && named.activeInHierarchy && Over(named, pos)) { mouseDown = named; named.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver); }
+            var col = g ? g.GetComponent<Collider2D>() : null;
+            if (col && col.enabled && g.activeInHierarchy && Over(g, pos)) { mouseDown = g; g.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver); }
         }
 
         internal static void Move(Vector3 screen)
