@@ -49,6 +49,10 @@ public class FrameworkTests : EngineTest
             var targets = brushTargets.Select((name, i) => Target(name, 1 + 2 * i, displays)).ToArray();
             var left = Kit.UI("Left_Anchor", ui.transform, -540, 0);
             var bar = Kit.UI("FirstBar", left, 0, 0, 150, 600);
+            var bell = Kit.UI("BellTool", bar, 0, -300); // a hidden click tool with no collision trigger
+            bell.gameObject.AddComponent<BaseTool>();
+            bell.gameObject.AddComponent<UIToolCompleteCheck>().clickTool = true;
+            bell.gameObject.SetActive(false);
             Tool("BrushTool", bar, 150, targets);
             Tool("SpoonTool", bar, 0).gameObject.AddComponent<UIToolCompleteCheck>().clickTool = true;
             Tool("GlueTool", bar, -150).lockType = BaseTool.LockType.Video;
@@ -104,15 +108,18 @@ public class FrameworkTests : EngineTest
         }
     }
 
-    // the brush picked up and held over a target frame after frame, then let go
-    void HoldBrush(string target, int frames)
+    // the brush picked up and held over a target frame after frame, then let go; eachFrame runs after every frame till a second later
+    void HoldBrush(string target, int frames, Action eachFrame = null)
     {
         EngineHost.PointerDown(Find(Bar + "BrushTool"));
         EngineHost.RunFrame();
         EngineHost.PointerMove(EngineHost.ScreenPosition(Find(target)));
-        for (int i = 0; i < frames; i++) EngineHost.RunFrame();
-        EngineHost.PointerUp();
-        Wait(1);
+        for (int i = 0; i < frames + 60; i++)
+        {
+            if (i == frames) EngineHost.PointerUp();
+            EngineHost.RunFrame();
+            eachFrame?.Invoke();
+        }
     }
 
     float Shown => progress.bar.localScale.x;
@@ -134,7 +141,7 @@ public class FrameworkTests : EngineTest
         Wait(0.5f);
         Assert.Equal(Home, Find(Bar + "BrushTool").transform.position);
         Assert.Equal("Level2_tool_GlueTool", view.allToolsDic["GlueTool"].id);
-        Assert.Equal(4, view.allToolsDic.Count);
+        Assert.Equal(5, view.allToolsDic.Count);
     }
 
     [Fact]
@@ -227,8 +234,11 @@ public class FrameworkTests : EngineTest
             var slot = Find("/" + c.target).GetComponent<Slot>();
             if (c.alpha == 1) slot.color = Color.clear;
             view.OnBrush = c.handle;
-            HoldBrush("/" + c.target + "/Col", c.frames);
+            var flight = new List<float>(); // a hooked display's copy drops off where it hung
+            HoldBrush("/" + c.target + "/Col", c.frames, () => { var copy = slot.transform.Find(c.target + "(Clone)"); if (copy) flight.Add(copy.position.x); });
             Assert.Equal((c.alpha, c.index, 1, 1), (slot.color.a, slot.displayIndex, (float)Math.Round(Shown, 2), done));
+            Assert.Equal(c.target == "Knot", flight.Count > 0);
+            Assert.All(flight, x => Assert.Equal(flight[0], x, 2));
             Assert.Equal(Home, Find(Bar + "BrushTool").transform.position);
         }
         Assert.True(Saw("sound clip") && Count("sound UI/shiny") == 4 && Count("particle Shine play") == 4);

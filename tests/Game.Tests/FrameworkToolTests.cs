@@ -129,6 +129,12 @@ public class FrameworkToolTests : EngineTest
         EngineHost.PointerUp();
         Wait(1);
         Assert.Equal(0, eye.transform.localPosition.magnitude, 3);
+
+        eye.transform.SetParent(Kit.Go("Face", null, 10, 0).transform, false); // on a face, it looks left at a point left of it
+        EngineHost.PointerDown(Kit.Go("Left", null, 5, 0));
+        Wait(3);
+        Assert.Equal(-0.5f, eye.transform.localPosition.x, 2);
+        EngineHost.PointerUp();
     }
 
     [Fact]
@@ -261,13 +267,16 @@ public class FrameworkToolTests : EngineTest
             var col = Kit.Box(Kit.Go(n, Kit.Go(n + "Slot").transform).transform, 1, 1);
             Kit.Go("Arrow", col);
         }
+        Kit.Box(Kit.Go("Floor").transform, 1, 1); // a collider on a root object
         var setting = Kit.Go("Setting").AddComponent<ToolTargetSetting>();
+        setting.toolTargetNames = new string[0]; // as the inspector leaves it
         setting.startCheck = true;
         EngineHost.RunFrame();
         Assert.Equal(drags, System.Array.ConvertAll(setting.tools, t => t.name));
-        Assert.Equal(4, setting.targets.Length);
-        Assert.Equal(new[] { "Knot1", "Knot2", "Hair" }, setting.checkedToolTargetNames);
-        setting.toolTargetNames = new[] { "Knot", "" };
+        Assert.Equal(5, setting.targets.Length);
+        Assert.Equal(new[] { "Knot1", "Knot2", "Hair", "Floor" }, setting.checkedToolTargetNames);
+        Assert.Equal(2, setting.toolTargetNames.Length);
+        setting.toolTargetNames[0] = "Knot";
         setting.startSetupToolsTarget = true;
         EngineHost.RunFrame();
         var hook = setting.tools[0].GetComponent<CollisionTriggerTool>();

@@ -119,6 +119,31 @@ public class Level1Tests : EngineTest
     }
 
     [Fact]
+    public void EggTappedWhileTheOthersPopInIsTheOnlyOneShown()
+    {
+        StartLevel();
+        StorePlugin.Bought.Add(UnlockManager.no_ads); // without ads no blocker covers the eggs as they pop in
+        Click("/Canvas/UI/Right_Top_Anchor/StoreBtn");
+        Wait(1);
+        Click("/Canvas/IapPopUp(Clone)/container/btnNoAds");
+        Click("/Canvas/IapPopUp(Clone)/container/btnClose");
+        Wait(1);
+        Load("Level1");
+        var eggs = UnityEngine.Object.FindObjectsOfType<ToyEgg>(true);
+        ToyEgg ready = null;
+        for (int i = 0; i < 600 && ready == null; i++)
+        {
+            EngineHost.RunFrame();
+            if (eggs.Any(e => !e.toucher.enabled)) // while the last egg still pops in
+                ready = eggs.FirstOrDefault(e => e.toucher.enabled && e.transform.localScale.x > 0.99f);
+        }
+        Program.Click(ready.gameObject);
+        Wait(1);
+        Assert.Equal(1, Find("/Canvas/GameView/Stage").transform.childCount);
+        Assert.Equal(ready.gameObject, Find(Shown));
+    }
+
+    [Fact]
     public void LastEggAsksToPopNewEggs()
     {
         StartLevel();

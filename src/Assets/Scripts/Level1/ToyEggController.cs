@@ -93,7 +93,9 @@ public class ToyEggController : MonoBehaviour
                 {
                     toyEgg.toucher.enabled = true;
 
-                    ShowRandomEgg();
+                    // an egg tapped while the others popped in is already shown
+                    if (currentToyEgg == null)
+                        ShowRandomEgg();
                 });
             }
         }

@@ -207,7 +207,7 @@ public class BaseGameUIController : MonoBehaviour {
             if (uTool) {
                 GamePageManager.gamePageInstance.baseGameViewController.checkTools.Add(uTool);
                 if (uTool.clickTool) {
-                    clickMethodName = "OnTool" + count + cTool.name.Substring(0, cTool.name.Length - 4) + "Click";
+                    clickMethodName = "OnTool" + count + tool.name.Substring(0, tool.name.Length - 4) + "Click";
                     methodDeclare = string.Format(
                         "public void {0}(CollisionTriggerTool tool) {{}}\n",
                         clickMethodName);

@@ -48,7 +48,11 @@ public class EyeFollowMouse : MonoBehaviour
         if (Input.GetMouseButton(0))
         {
             // 获取鼠标方向向量 
-            Vector3 normal = Camera.main.ScreenToWorldPoint(Input.mousePosition) - transform.localPosition;
+            // 鼠标点取在眼睛的深度上，并换到眼睛的父节点坐标里
+            Vector3 mousePos = Input.mousePosition;
+            mousePos.z = Camera.main.WorldToScreenPoint(transform.position).z;
+            Vector3 mouseWorld = Camera.main.ScreenToWorldPoint(mousePos);
+            Vector3 normal = (transform.parent != null ? transform.parent.InverseTransformPoint(mouseWorld) : mouseWorld) - transform.localPosition;
             normal = normal.normalized;
 
             // 计算目标坐标

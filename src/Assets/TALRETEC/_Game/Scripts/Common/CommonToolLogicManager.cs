@@ -92,7 +92,7 @@ public class CommonToolLogicManager : MonoBehaviour {
             newTargetDisplay.transform.localScale = chlidHair.localScale;
             newTargetDisplay.position = chlidHair.position;
             newTargetDisplay.DOLocalRotate(new Vector3(0, 0, 360), 0.5f).SetRelative();
-            newTargetDisplay.DOJump(newTargetDisplay.position + new Vector3(0, -0.5f, 0), 1, 1, 0.5f).SetRelative();
+            newTargetDisplay.DOJump(new Vector3(0, -0.5f, 0), 1, 1, 0.5f).SetRelative();
             SpriteRenderer newTargetRenderer = newTargetDisplay.GetComponent<SpriteRenderer>();
             Bone2D.SpriteFrame displayFrame = newTargetDisplay.GetComponent<Bone2D.SpriteFrame>();
             if (newTargetRenderer) {

@@ -37,7 +37,7 @@ public class ToolTargetSetting : MonoBehaviour {
 
         foreach (Collider2D col in col2ds) {
             string key = col.name;
-            string parentKey = col.transform.parent.name;
+            string parentKey = col.transform.parent != null ? col.transform.parent.name : string.Empty;
             int number = 0;
             if (toolTarget.ContainsKey(key)) {
                 number =toolTarget[key];
@@ -56,13 +56,13 @@ public class ToolTargetSetting : MonoBehaviour {
 
     private void StartCheckTools() {
         UGUIDrag[] uguiDrags = GameObject.FindObjectsOfType<UGUIDrag>();
-        if (toolTargetNames == null) {
-            toolTargetNames = new string[uguiDrags.Length];
+        if (toolTargetNames == null || toolTargetNames.Length < uguiDrags.Length) {
+            Array.Resize(ref toolTargetNames, uguiDrags.Length);
         }
         tools = new GameObject[uguiDrags.Length];
 
         foreach (UGUIDrag drag in uguiDrags) {
-            string key = drag.transform.parent.name;
+            string key = drag.transform.parent != null ? drag.transform.parent.name : string.Empty;
         }
 
         for (int i = 0; i < tools.Length; i++) {
