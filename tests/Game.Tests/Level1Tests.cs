@@ -178,7 +178,7 @@ public class Level1Tests : EngineTest
             Assert.Equal(1, paused);
             const string popup = "/Canvas/SharePopUp(Clone)/container/";
             Assert.Equal(1280, Find(popup + "photoIn/pic").GetComponent<RawImage>().texture.width);
-            string shot = Path.Combine(Application.persistentDataPath, "screenshot.png");
+            string shot = Path.Combine(Application.persistentDataPath, "screenshot.jpg");
             byte[] jpeg = File.ReadAllBytes(shot);
             Assert.Equal(new byte[] { 0xFF, 0xD8, 0xFF }, jpeg.Take(3));
             Click(popup + "btnSave");

@@ -142,6 +142,7 @@ public class SharePopUp : MonoBehaviour {
 
     #region Plugin Calls
     public void OnClickDown() {
+        if (m_bytes == null) return;
 
 		AudioManager.Instance.PlaySoundEffect("UI/button_common");        
         PluginManager.Instance.OnPermissionAction = delegate (bool value) {
@@ -202,12 +203,12 @@ public class SharePopUp : MonoBehaviour {
             if (Application.platform == RuntimePlatform.OSXEditor ||
                 Application.platform == RuntimePlatform.WindowsEditor) {
                 //Editor
-                string path = Application.dataPath.Substring(0, Application.dataPath.Length - 6) + "/screenshot.png";
+                string path = Application.dataPath.Substring(0, Application.dataPath.Length - 6) + "/screenshot.jpg";
                 File.WriteAllBytes(path, m_bytes);
                 return path;
             }
             else {
-                string path = Application.persistentDataPath + "/screenshot.png";
+                string path = Application.persistentDataPath + "/screenshot.jpg";
 				File.WriteAllBytes(path, m_bytes);
                 return path;
             }

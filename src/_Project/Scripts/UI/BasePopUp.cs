@@ -105,6 +105,11 @@ public class BasePopUp : MonoBehaviour
 	protected virtual void OnDestroy()
 	{
 		Messenger.RemoveListener(GameManager.EVENT_UNLOCK_CONTENT, OnUnlockContents);
+		foreach (Sprite sprite in loadedSprite.Values)
+		{
+			Destroy(sprite.texture);
+			Destroy(sprite);
+		}
 	}
 
 	protected void UnlockToolIcons(RectTransform icons)

@@ -59,6 +59,7 @@ public class GameIndicatior : MonoBehaviour
 			leanIndicator.position=worldPosition;
 		}
 
+		leanIndicator.DOKill();
 		var angle=directionRight?new Vector3(0,0,-10):new Vector3(0,0,10);
 		leanIndicator.transform.localEulerAngles=angle;
 		leanIndicator.transform.DOLocalRotate(new Vector3(0,0,20),0.5f,RotateMode.Fast).SetRelative().SetLoops(-1,LoopType.Yoyo).SetEase(Ease.InOutQuad);

@@ -415,8 +415,6 @@ public class BaseDecoratePopupController : BasePopUp
 
             int index = DisplayGameObjects.GetIndexInParent(go);
 
-            GamePageManager.gamePageInstance.PlayRandomSound();
-
             float scale = 0.8f;
 
             Image icon = go.transform.Find("Icon").GetComponent<Image>();
@@ -430,7 +428,14 @@ public class BaseDecoratePopupController : BasePopUp
             SpriteRenderer sr = g.AddComponent<SpriteRenderer>();
             if (!string.IsNullOrEmpty(stickerPath))
             {
-                StartCoroutine(LoadSpriteAndReplace(stickerPath + index.ToString() + ".png", sr));
+                StartCoroutine(SpriteLoader.LoadTexture(SpriteLoader.ResourceType.StreamingAssets, stickerPath + index.ToString() + ".png", spr => {
+                    // a sticker may be thrown away before its sprite is loaded; its collider takes the sprite's size
+                    if (sr)
+                    {
+                        sr.sprite = spr;
+                        sr.GetComponent<BoxCollider2D>().size = spr.rect.size / spr.pixelsPerUnit;
+                    }
+                }));
             }
             else
             {
