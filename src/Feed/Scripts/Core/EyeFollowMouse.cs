@@ -49,9 +49,10 @@ public class EyeFollowMouse : MonoBehaviour
         {
             // 获取鼠标方向向量 
             // 鼠标点取在眼睛的深度上，并换到眼睛的父节点坐标里
+            Camera cam = Camera.main;
             Vector3 mousePos = Input.mousePosition;
-            mousePos.z = Camera.main.WorldToScreenPoint(transform.position).z;
-            Vector3 mouseWorld = Camera.main.ScreenToWorldPoint(mousePos);
+            mousePos.z = cam.WorldToScreenPoint(transform.position).z;
+            Vector3 mouseWorld = cam.ScreenToWorldPoint(mousePos);
             Vector3 normal = (transform.parent != null ? transform.parent.InverseTransformPoint(mouseWorld) : mouseWorld) - transform.localPosition;
             normal = normal.normalized;
 
