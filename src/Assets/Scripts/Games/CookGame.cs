@@ -116,12 +116,12 @@ namespace Level2
         {
             if (this.capsuleIndex != -1)
             {
-                RectTransform component = this.capsulePanel.Find("Container/Content").GetComponent<RectTransform>();
+                RectTransform content = this.capsulePanel.Find("Container/Content").GetComponent<RectTransform>();
                 BlockLayer.Show("BlockLayer2");
                 this.capsulePanel.Find("Mask").gameObject.SetActive(false);
-                component.DOKill(false);
+                content.DOKill(false);
                 LevelPageManager.Instance.uiController.HideHandClickTip();
-                component.DOAnchorPosY(371f, 0.8f, false).OnComplete<Tweener>(delegate {
+                content.DOAnchorPosY(371f, 0.8f, false).OnComplete<Tweener>(delegate {
                     this.capsulePanel.gameObject.SetActive(false);
                     StartCoroutine(LevelPageManager.Instance.uiController.ShowUI(0f));
                     this.capsuleChooseSlot.displayIndex = this.capsuleIndex;
@@ -213,17 +213,16 @@ namespace Level2
             Vector3 endValue = this.filling.Find("pos").position;
             tool.RemoveCurrentCollider(null, true);
             tool.transform.DOMove(endValue, 0.3f, false).OnComplete<Tweener>(delegate {
-                Bone2D.Armature component = tool.transform.GetChild(0).GetComponent<Bone2D.Armature>();
-                component.PlayAnimationByIndex(4, null, 0f);
-                Bone2D.Armature filingArmature = this.filling.GetComponent<Bone2D.Armature>();
+                tool.transform.GetChild(0).GetComponent<Bone2D.Armature>().PlayAnimationByIndex(4, null, 0f);
+                Bone2D.Armature fillingArmature = this.filling.GetComponent<Bone2D.Armature>();
                 AudioManager.Instance.PlaySoundEffect("Sounds/Effect/pour", 1f, 0f);
-                filingArmature.PlayAnimationByIndex(0, delegate {
+                fillingArmature.PlayAnimationByIndex(0, delegate {
                     AudioManager.Instance.PlaySoundEffect("Sounds/Effect/bowl", 1f, 0f);
                     this.bowlTool.DOAnchorPosX(580f, 1f, false).SetEase<Tweener>(Ease.InBack).OnComplete<Tweener>(delegate {
                         this.bowlTool.gameObject.SetActive(false);
                         this.filling.transform.DOLocalMoveX(0f, 0.3f, false).OnComplete<Tweener>(delegate {
                             AudioManager.Instance.PlaySoundEffect("Vo/9", 1f, 0f);
-                            filingArmature.PlayAnimationByIndex(1, delegate {
+                            fillingArmature.PlayAnimationByIndex(1, delegate {
                                 this.bowlClick.gameObject.SetActive(true);
                                 LevelPageManager.Instance.uiController.ShowHandClickTip(this.bowlClick.position);
                             }, 0f);
@@ -369,8 +368,7 @@ namespace Level2
                 AudioManager.Instance.PlaySoundEffect("Sounds/Effect/bowl", 1f, 0f);
                 this.bowlTool.DOAnchorPosX(157f, 1f, false).SetEase<Tweener>(Ease.OutBack).SetDelay<Tweener>(0.4f).OnComplete<Tweener>(delegate {
                     AudioManager.Instance.PlaySoundEffect("Vo/8", 1f, 0f);
-                    Vector3 vector = this.filling.Find("pos").position;
-                    LevelPageManager.Instance.uiController.ShowHandTip(this.bowlTool.transform.position, vector, 1f);
+                    LevelPageManager.Instance.uiController.ShowHandTip(this.bowlTool.transform.position, this.filling.Find("pos").position, 1f);
                 });
             });
         }
@@ -403,11 +401,11 @@ namespace Level2
                 BlockLayer.Show("BlockLayer2");
                 tool.SetDragEnable(false);
                 tool.drager.releaseAutoBack = false;
-                Vector3 vector = tool.currentCollider.transform.position - tool.drager.triggerPos.position;
-                vector.y += 0.1f;
-                vector.z = tool.transform.position.z;
+                Vector3 destination = tool.currentCollider.transform.position - tool.drager.triggerPos.position;
+                destination.y += 0.1f;
+                destination.z = tool.transform.position.z;
                 tool.currentCollider.enabled = false;
-                tool.transform.DOMove(vector, 0.3f, false).SetRelative<Tweener>(true).OnComplete<Tweener>(delegate {
+                tool.transform.DOMove(destination, 0.3f, false).SetRelative<Tweener>(true).OnComplete<Tweener>(delegate {
                     this.brushCount++;
                     this.syrup.GetComponent<Bone2D.Armature>().PlayAnimationByIndex(this.brushCount, null, 0f);
                     AudioManager.Instance.PlaySoundEffect("Sounds/Effect/brush", 1f, 0f);
@@ -415,8 +413,8 @@ namespace Level2
                         this.brushDiped = true;
                         tool.drager.releaseAutoBack = true;
                         tool.SetDragEnable(true);
-                        tool.drager.OnTweenOverAction -= new Action<UGUIDrag>(this.ShowSyrupTip);
-                        tool.drager.OnTweenOverAction += new Action<UGUIDrag>(this.ShowMouldTip);
+                        tool.drager.OnTweenOverAction -= this.ShowSyrupTip;
+                        tool.drager.OnTweenOverAction += this.ShowMouldTip;
                         tool.drager.BackPosition();
                         BlockLayer.Remove(0f);
                     }, 0f);
@@ -427,9 +425,9 @@ namespace Level2
                 BlockLayer.Show("BlockLayer2");
                 tool.drager.releaseAutoBack = false;
                 tool.SetDragEnable(false);
-                Vector3 vector2 = tool.currentCollider.transform.position - tool.drager.triggerPos.position;
-                vector2.z = tool.transform.position.z;
-                tool.transform.DOMove(vector2, 0.3f, false).SetRelative<Tweener>(true).OnComplete<Tweener>(delegate {
+                Vector3 destination = tool.currentCollider.transform.position - tool.drager.triggerPos.position;
+                destination.z = tool.transform.position.z;
+                tool.transform.DOMove(destination, 0.3f, false).SetRelative<Tweener>(true).OnComplete<Tweener>(delegate {
                     if (tool.currentCollider.name.Contains("R"))
                     {
                         DOTween.ToAlpha(() => this.mouldRSlot.color, x => this.mouldRSlot.color = x, 1f, 1f);
@@ -441,11 +439,11 @@ namespace Level2
                         tool.RemoveCurrentCollider(null, true);
                     }
                     AudioManager.Instance.PlaySoundEffect("Sounds/Effect/brush", 1f, 0f);
-                    this.progress.setProgress("BrushTool", (float) (this.brushCount * 0.5f));
+                    this.progress.setProgress("BrushTool", this.brushCount * 0.5f);
                     tool.transform.GetChild(0).GetComponent<Bone2D.Armature>().PlayAnimationByIndex(3, delegate {
                         this.brushDiped = false;
                         tool.transform.GetChild(0).GetComponent<Bone2D.Armature>().PlayAnimationByIndex(0, null, 0f);
-                        tool.drager.OnTweenOverAction -= new Action<UGUIDrag>(this.ShowMouldTip);
+                        tool.drager.OnTweenOverAction -= this.ShowMouldTip;
                         if (this.brushCount == 2)
                         {
                             tool.drager.BackPosition();
@@ -472,7 +470,7 @@ namespace Level2
                         {
                             tool.SetDragEnable(true);
                             tool.drager.releaseAutoBack = true;
-                            tool.drager.OnTweenOverAction += new Action<UGUIDrag>(this.ShowSyrupTip);
+                            tool.drager.OnTweenOverAction += this.ShowSyrupTip;
                             tool.drager.BackPosition();
                             BlockLayer.Remove(0f);
                         }
@@ -522,7 +520,7 @@ namespace Level2
                 AudioManager.Instance.PlaySoundEffect("Sounds/Effect/egg2", 1f, 0f);
                 LevelPageManager.Instance.f5Particle.Play();
                 AudioManager.Instance.PlaySoundEffect("Vo/2", 1f, 0f);
-                this.mouldMain.DOScale((Vector3) (Vector3.one * 1.8f), 1f).OnComplete<Tweener>(delegate {
+                this.mouldMain.DOScale(Vector3.one * 1.8f, 1f).OnComplete<Tweener>(delegate {
                     this.chooseTip.gameObject.SetActive(true);
                     this.mouldLClick.gameObject.SetActive(true);
                     this.mouldRClick.gameObject.SetActive(true);
@@ -551,7 +549,7 @@ namespace Level2
             this.capsuleIndex = int.Parse(go.name.Substring(14)) - 1;
             if (go.name.Contains("senior"))
             {
-                this.capsuleIndex += 0x18;
+                this.capsuleIndex += 24;
             }
             PlayerPrefs.SetInt("DiyCapsuleKeep", this.capsuleIndex);
             this.selectCapsuleImage.sprite = go.GetComponent<Image>().sprite;
@@ -576,53 +574,53 @@ namespace Level2
             LevelPageManager.Instance.RandomSuprise();
             AudioManager.Instance.PlaySoundEffect("UI/shiny", 1f, 0f);
             LevelPageManager.Instance.f7Particle.Play();
-            int num = int.Parse(go.name.Substring(9));
+            int index = int.Parse(go.name.Substring(9));
             if (go.transform.parent.name.Contains("hat"))
             {
-                PlayerPrefs.SetInt("DiyHatKeep", num);
+                PlayerPrefs.SetInt("DiyHatKeep", index);
                 this.hated = true;
                 this.tire1Slot.displayIndex = -1;
                 this.tire11Slot.displayIndex = -1;
                 this.tire21Slot.displayIndex = -1;
-                if (num <= 10)
+                if (index <= 10)
                 {
-                    this.tire1Slot.displayIndex = num - 1;
+                    this.tire1Slot.displayIndex = index - 1;
                 }
-                else if ((num >= 11) && (num <= 0x11))
+                else if ((index >= 11) && (index <= 17))
                 {
-                    this.tire11Slot.displayIndex = num - 11;
+                    this.tire11Slot.displayIndex = index - 11;
                 }
                 else
                 {
-                    this.tire21Slot.displayIndex = num - 0x12;
+                    this.tire21Slot.displayIndex = index - 18;
                 }
             }
             else if (go.transform.parent.name.Contains("tag"))
             {
-                PlayerPrefs.SetInt("DiyTagKeep", num);
+                PlayerPrefs.SetInt("DiyTagKeep", index);
                 this.taged = true;
                 this.pendant6Slot.displayIndex = -1;
                 this.pendant19Slot.displayIndex = -1;
-                if (num <= 10)
+                if (index <= 10)
                 {
-                    this.pendant6Slot.displayIndex = num - 1;
+                    this.pendant6Slot.displayIndex = index - 1;
                 }
                 else
                 {
-                    this.pendant19Slot.displayIndex = num - 11;
+                    this.pendant19Slot.displayIndex = index - 11;
                 }
             }
             else
             {
-                PlayerPrefs.SetInt("DiyWrapKeep", num);
+                PlayerPrefs.SetInt("DiyWrapKeep", index);
                 if (!this.wraped)
                 {
                     this.eggs.gameObject.SetActive(false);
                     this.packingEggs.gameObject.SetActive(true);
                 }
                 this.wraped = true;
-                this.eggSlot.displayIndex = num - 1;
-                this.wrapSlot.displayIndex = num - 1;
+                this.eggSlot.displayIndex = index - 1;
+                this.wrapSlot.displayIndex = index - 1;
                 this.packingEggs.PlayAnimationByIndex(0, delegate {
                     this.packingEggs.PlayAnimationByIndex(1, delegate {
                         this.packingEggs.PlayAnimationByIndex(2, null, 0f);
@@ -722,7 +720,7 @@ namespace Level2
             if (this.confirmButton.transform.localScale == Vector3.zero)
             {
                 this.confirmButton.target.localScale = Vector3.one;
-                ShortcutExtensions.DOScale(this.confirmButton.transform, (Vector3) (Vector3.one * 0.86f), 1f).SetEase<Tweener>(Ease.Linear).SetLoops<Tweener>(-1, LoopType.Yoyo);
+                ShortcutExtensions.DOScale(this.confirmButton.transform, Vector3.one * 0.86f, 1f).SetEase<Tweener>(Ease.Linear).SetLoops<Tweener>(-1, LoopType.Yoyo);
             }
         }
     }
