@@ -28,7 +28,7 @@ public class PopupTests : EngineTest
         var events = new List<string>();
         Action pause = () => events.Add("pause"), popup = () => events.Add("popup"), resume = () => events.Add("resume");
         Messenger.AddListener(Director.EVENT_PAUSE, pause);
-        Messenger.AddListener("event_popup", popup);
+        Messenger.AddListener(GameManager.EVENT_POPUP, popup);
         Messenger.AddListener(Director.EVENT_RESUME, resume);
         try
         {
@@ -43,7 +43,7 @@ public class PopupTests : EngineTest
         finally
         {
             Messenger.RemoveListener(Director.EVENT_PAUSE, pause);
-            Messenger.RemoveListener("event_popup", popup);
+            Messenger.RemoveListener(GameManager.EVENT_POPUP, popup);
             Messenger.RemoveListener(Director.EVENT_RESUME, resume);
         }
     }

@@ -25,7 +25,7 @@ public class SharePopUp : MonoBehaviour {
 
     IEnumerator Start() {
         Messenger.DispatchEvent(Director.EVENT_PAUSE);
-        Messenger.DispatchEvent("event_popup");
+        Messenger.DispatchEvent(GameManager.EVENT_POPUP);
         m_rect = new Rect(0, 0, Screen.width, Screen.height);
         m_camereZone = GameObject.FindGameObjectWithTag("CameraZone");
         if (m_camereZone && m_camereZone.activeSelf) {

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class UnlockSpriteLockList : MonoBehaviour
 {
-    public string unlockEventName = "event_unlock_level";
+    public string unlockEventName = GameManager.EVENT_UNLOCK_LEVEL;
 
     private void Start()
     {

@@ -8,12 +8,12 @@ public class UnlockToolIconList : MonoBehaviour
 
     private void OnEnable()
     {
-        Messenger.AddListener("event_unlock_content", OnUnlockContents);
+        Messenger.AddListener(GameManager.EVENT_UNLOCK_CONTENT, OnUnlockContents);
     }
 
     private void OnDisable()
     {
-        Messenger.RemoveListener("event_unlock_content", OnUnlockContents);
+        Messenger.RemoveListener(GameManager.EVENT_UNLOCK_CONTENT, OnUnlockContents);
     }
 
     private void OnUnlockContents()

@@ -35,7 +35,7 @@ public class BasePopUp : MonoBehaviour
 	protected virtual IEnumerator Start()
 	{
 		Messenger.DispatchEvent(Director.EVENT_PAUSE);
-		Messenger.DispatchEvent("event_popup");
+		Messenger.DispatchEvent(GameManager.EVENT_POPUP);
 		Messenger.AddListener(GameManager.EVENT_UNLOCK_CONTENT, OnUnlockContents);
 
 		Vector3 scale = container.localScale;

@@ -30,7 +30,7 @@ public class ConfirmPopUpController : MonoBehaviour
 			txtInfo.text = info;
 		}
 
-		Messenger.DispatchEvent("event_popup");
+		Messenger.DispatchEvent(GameManager.EVENT_POPUP);
 		Messenger.DispatchEvent(Director.EVENT_PAUSE);
 
 		container.anchoredPosition = new Vector2(0f, 1000f);

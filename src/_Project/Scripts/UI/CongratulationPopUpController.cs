@@ -30,7 +30,7 @@ public class CongratulationPopUpController : MonoBehaviour
 			txtInfo.text = info;
 		}
 
-		Messenger.DispatchEvent("event_popup");
+		Messenger.DispatchEvent(GameManager.EVENT_POPUP);
 		Messenger.DispatchEvent(Director.EVENT_PAUSE);
 
 		container.localScale = Vector3.zero;

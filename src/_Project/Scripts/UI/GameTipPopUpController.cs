@@ -25,7 +25,7 @@ public class GameTipPopUpController : MonoBehaviour
 	public void Show(string tip,System.Action callBack)
 	{
 		Messenger.DispatchEvent(Director.EVENT_PAUSE);
-		Messenger.DispatchEvent("event_popup");
+		Messenger.DispatchEvent(GameManager.EVENT_POPUP);
 		word.text = tip;
 
 		mask.DOFade (0.5f, 0.25f);
