@@ -79,7 +79,7 @@ public class ConfirmPopUpController : MonoBehaviour
 	{
 		RectTransform rt = Resources.Load<RectTransform> ("ConfirmPopUp");
 		if (rt) {
-			RectTransform ret = Instantiate (rt) as RectTransform;
+			RectTransform ret = Instantiate (rt);
 			ret.SetParent (GameObject.Find ("/Canvas").transform);
 			ret.localScale = Vector3.one;
 			ret.localPosition = Vector3.zero;
@@ -93,7 +93,7 @@ public class ConfirmPopUpController : MonoBehaviour
 	{
 		RectTransform rt = Resources.Load<RectTransform> ("RestartPopUp");
 		if (rt) {
-			RectTransform ret = Instantiate (rt) as RectTransform;
+			RectTransform ret = Instantiate (rt);
 			ret.SetParent (GameObject.Find ("/Canvas").transform);
 			ret.localScale = Vector3.one;
 			ret.localPosition = Vector3.zero;

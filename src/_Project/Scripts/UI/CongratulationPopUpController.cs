@@ -86,7 +86,7 @@ public class CongratulationPopUpController : MonoBehaviour
 	{
 		RectTransform rt = Resources.Load<RectTransform> ("CongratulationPopUp");
 		if (rt) {
-			RectTransform ret = Instantiate (rt) as RectTransform;
+			RectTransform ret = Instantiate (rt);
 			ret.SetParent (GameObject.Find ("/Canvas").transform);
 			ret.localScale = Vector3.one;
 			ret.localPosition = Vector3.zero;

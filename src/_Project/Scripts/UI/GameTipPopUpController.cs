@@ -57,7 +57,7 @@ public class GameTipPopUpController : MonoBehaviour
 	{
 		RectTransform rt = Resources.Load<RectTransform> ("GameTipAlertPop");
 		if (rt) {
-			RectTransform ret = Instantiate (rt) as RectTransform;
+			RectTransform ret = Instantiate (rt);
 			ret.SetParent (GameObject.FindGameObjectWithTag("Canvas").transform);
 			ret.localScale = Vector3.one;
 			ret.localPosition = Vector3.zero;

@@ -531,13 +531,13 @@ public class BaseDecoratePopupController : BasePopUp
     private float[] RGBConvertToHSV(Color32 rgb)
     {
           float B, G, R;
-          R = (float)rgb.r;
-          G = (float)rgb.g;
-          B = (float)rgb.b;
+          R = rgb.r;
+          G = rgb.g;
+          B = rgb.b;
 
           float[] hsv = new float[3];  //[0]色相  [1]饱和度   [2]亮度
-          float max = (float)Math.Max(R, Math.Max(G, B));
-          float min = (float)Math.Min(R, Math.Min(G, B));
+          float max = Math.Max(R, Math.Max(G, B));
+          float min = Math.Min(R, Math.Min(G, B));
           if (R == max)
           {
               hsv[0] = ((G - B)) / (max - min);//色相
