@@ -43,7 +43,6 @@ namespace Level1
         protected override void OnLoadingRemoved()
         {
             base.OnLoadingRemoved();
-            string levelKey = "Level" + currentLevelIndex;
             StartGame();
         }
         public void StartGame() {

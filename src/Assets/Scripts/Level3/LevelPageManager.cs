@@ -31,9 +31,9 @@ namespace Level3
 
         protected override int GetLevelIndex()
         {
-            string className = MethodBase.GetCurrentMethod().DeclaringType.Namespace;
-            Debug.Log("currentLevelName: " + className);
-            int levelIndex = int.Parse(className.Substring(className.Length - 1, 1));
+            string currentLevelName = MethodBase.GetCurrentMethod().DeclaringType.Namespace;
+            Debug.Log("currentLevelName: " + currentLevelName);
+            int levelIndex = int.Parse(currentLevelName.Substring(currentLevelName.Length - 1, 1));
             return levelIndex;
         }
 

@@ -193,7 +193,6 @@ public class BaseGameUIController : MonoBehaviour {
     protected void SetUpAllCollisionTriggerTools(Transform p) {
         tools = p.GetComponentsInChildren<BaseTool>(true);
         string prefix = "Level" + GamePageManager.gamePageInstance.currentLevelIndex;
-        string toolToolIndex = string.Empty;
         int count = 0;
         foreach (var tool in tools) {
             GamePageManager.gamePageInstance.baseGameViewController.allToolsDic.Add(tool.name, tool);

@@ -15,8 +15,8 @@ public class CommUIButtonController : MonoBehaviour
 
 	public void OnClickMapButton()
 	{
-		ConfirmPopUpController m_CpuControllter = ConfirmPopUpController.CreateAlert();
-		m_CpuControllter.Show (string.Empty, x => {
+		ConfirmPopUpController popup = ConfirmPopUpController.CreateAlert();
+		popup.Show (string.Empty, x => {
 			if (x) {
 				Loading.Create ("MapPage", 0f); 
 			}

@@ -54,13 +54,13 @@ public class FinishRewardPopUp : BasePopUp
 	void OnSpinComplete()
 	{
 		var rewardImage=content.GetChild(_rewardIndex);
-		Vector3 pos1=Vector3.one;
-		float time1=1;
-		float size1=0.2f;
+		Vector3 scale=Vector3.one;
+		float time=1;
+		float size=0.2f;
 		DG.Tweening.Sequence s=DOTween.Sequence();
 
-		s.Append(rewardImage.DOScale(pos1*(1+size1),time1/2));
-		s.Append(rewardImage.DOScale(new Vector3(pos1.x,pos1.y,1),time1/2));
+		s.Append(rewardImage.DOScale(scale*(1+size),time/2));
+		s.Append(rewardImage.DOScale(new Vector3(scale.x,scale.y,1),time/2));
 		s.Play().OnComplete(()=>{
 			ShowRewardAnimation();
 		});

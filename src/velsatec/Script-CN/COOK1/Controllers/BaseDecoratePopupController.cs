@@ -171,34 +171,34 @@ public class BaseDecoratePopupController : BasePopUp
             });
         }
 
-        ToolIconButton[] buttons1 = pencilIcons.GetComponentsInChildren<ToolIconButton>();
-        for (int i = 0; i < buttons1.Length; i++)
+        ToolIconButton[] pencilButtons = pencilIcons.GetComponentsInChildren<ToolIconButton>();
+        for (int i = 0; i < pencilButtons.Length; i++)
         {
-            ToolIconButton btn = buttons1[i];
+            ToolIconButton btn = pencilButtons[i];
             btn.onClickEvent.RemoveAllListeners();
             btn.onClickEvent.AddListener(() => { ChangePenColor(btn.gameObject); });
         }
 
-        ToolIconButton[] buttons2 = colorIcons.GetComponentsInChildren<ToolIconButton>();
-        for (int i = 0; i < buttons2.Length; i++)
+        ToolIconButton[] colorButtons = colorIcons.GetComponentsInChildren<ToolIconButton>();
+        for (int i = 0; i < colorButtons.Length; i++)
         {
-            ToolIconButton btn = buttons2[i];
+            ToolIconButton btn = colorButtons[i];
             btn.onClickEvent.RemoveAllListeners();
             btn.onClickEvent.AddListener(() => { ChangeBgColor(btn.gameObject); });
         }
 
-        ToolIconButton[] buttons3 = patternIcons.GetComponentsInChildren<ToolIconButton>();
-        for (int i = 0; i < buttons3.Length; i++)
+        ToolIconButton[] patternButtons = patternIcons.GetComponentsInChildren<ToolIconButton>();
+        for (int i = 0; i < patternButtons.Length; i++)
         {
-            ToolIconButton btn = buttons3[i];
+            ToolIconButton btn = patternButtons[i];
             btn.onClickEvent.RemoveAllListeners();
             btn.onClickEvent.AddListener(() => { ChangePattern(btn.gameObject); });
         }
 
-        ToolIconButton[] buttons4 = stickerIcons.GetComponentsInChildren<ToolIconButton>();
-        for (int i = 0; i < buttons4.Length; i++)
+        ToolIconButton[] stickerButtons = stickerIcons.GetComponentsInChildren<ToolIconButton>();
+        for (int i = 0; i < stickerButtons.Length; i++)
         {
-            ToolIconButton btn = buttons4[i];
+            ToolIconButton btn = stickerButtons[i];
             btn.onClickEvent.RemoveAllListeners();
             btn.onClickEvent.AddListener(() => { AddSticker(btn.gameObject); });
         }

@@ -51,38 +51,38 @@ public class CommonToolLogicManager : MonoBehaviour {
             uiarrow.gameObject.SetActive(false);
         }
 
-        HandleTarget target_1 = tool.currentCollider.transform.GetComponent<HandleTarget>();
-        if (target_1 == null) {
-            target_1 = tool.currentCollider.transform.gameObject.AddComponent<HandleTarget>();
+        HandleTarget colliderTarget = tool.currentCollider.transform.GetComponent<HandleTarget>();
+        if (colliderTarget == null) {
+            colliderTarget = tool.currentCollider.transform.gameObject.AddComponent<HandleTarget>();
         }
-        HandleTarget target_2 = tool.GetComponent<HandleTarget>();
-        if (target_2 == null) {
-            target_2 = tool.gameObject.AddComponent<HandleTarget>();
+        HandleTarget toolTarget = tool.GetComponent<HandleTarget>();
+        if (toolTarget == null) {
+            toolTarget = tool.gameObject.AddComponent<HandleTarget>();
         }
 
-        if (!target_2.userBool) {
+        if (!toolTarget.userBool) {
             tool.onToolEnd.AddListener(() => {
                 Messenger.DispatchEvent("event_hide_progress_indicator");
             });
-            target_2.userBool = true;
+            toolTarget.userBool = true;
         }
 
         var toolCol = tool.currentCollider.transform;
 
         Vector3 shineParticlePos = toolCol.position;//利用currentCollider.transform做的都是瞬时的值
-        if (!target_1.userBool) {
-            target_1.userBool = true;
+        if (!colliderTarget.userBool) {
+            colliderTarget.userBool = true;
             toolCol.parent.GetChild(0).DOShakePosition(0.2f, new Vector3(0.2f, 0.1f, 0), 30, 90, false, true).OnComplete(
                 () => {
-                    target_1.userBool = false;
+                    colliderTarget.userBool = false;
                 });
             AudioManager.Instance.PlaySoundEffect("clip");
         }
-        target_1.userFloat += delta;
-        float result = target_1.userFloat;
+        colliderTarget.userFloat += delta;
+        float result = colliderTarget.userFloat;
 
-        target_2.userFloat += delta;
-        var progress = target_2.userFloat / tool.totalColliderCount;
+        toolTarget.userFloat += delta;
+        var progress = toolTarget.userFloat / tool.totalColliderCount;
         Messenger.DispatchEvent<string>("event_show_progress_indicator", tool.name);
         Messenger.DispatchEvent<string, float>("event_set_progress_indicator_progress", tool.name, progress);
         if (result > .99f) {
@@ -143,22 +143,22 @@ public class CommonToolLogicManager : MonoBehaviour {
             uiarrow.gameObject.SetActive(false);
         }
 
-        HandleTarget target_1 = tool.currentCollider.transform.GetComponent<HandleTarget>();
-        if (target_1 == null) {
-            target_1 = tool.currentCollider.transform.gameObject.AddComponent<HandleTarget>();
+        HandleTarget colliderTarget = tool.currentCollider.transform.GetComponent<HandleTarget>();
+        if (colliderTarget == null) {
+            colliderTarget = tool.currentCollider.transform.gameObject.AddComponent<HandleTarget>();
         }
         var toolCol = tool.currentCollider.transform;
         var effectPos = toolCol.position;
 
         Bone2D.Slot slot = tool.currentCollider.transform.parent.GetComponent<Bone2D.Slot>();
 
-        target_1.userFloat += 0.01f;
-        slot.displayIndex = Mathf.RoundToInt(target_1.userFloat);
+        colliderTarget.userFloat += 0.01f;
+        slot.displayIndex = Mathf.RoundToInt(colliderTarget.userFloat);
 
-        var progress = target_1.userFloat / maxStep;
+        var progress = colliderTarget.userFloat / maxStep;
         Messenger.DispatchEvent<string>("event_show_progress_indicator", tool.name);
         Messenger.DispatchEvent<string, float>("event_set_progress_indicator_progress", tool.name, progress);
-        if (target_1.userFloat >= maxStep) {
+        if (colliderTarget.userFloat >= maxStep) {
             DOTween.To(() => slot.color, delegate (Color color) {
                 slot.color = color;
             }, Color.clear, 0.5f);
@@ -300,8 +300,6 @@ public class CommonToolLogicManager : MonoBehaviour {
             uiarrow.gameObject.SetActive(false);
         }
         tool.SetDragEnable(false);
-
-        var toolCol = tool.currentCollider.transform;
 
         Vector3 destination = tool.currentCollider.transform.position - tool.drager.triggerPos.position;
 

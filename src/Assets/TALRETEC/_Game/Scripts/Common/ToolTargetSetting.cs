@@ -37,7 +37,6 @@ public class ToolTargetSetting : MonoBehaviour {
 
         foreach (Collider2D col in col2ds) {
             string key = col.name;
-            string parentKey = col.transform.parent != null ? col.transform.parent.name : string.Empty;
             int number = 0;
             if (toolTarget.ContainsKey(key)) {
                 number =toolTarget[key];
@@ -60,10 +59,6 @@ public class ToolTargetSetting : MonoBehaviour {
             Array.Resize(ref toolTargetNames, uguiDrags.Length);
         }
         tools = new GameObject[uguiDrags.Length];
-
-        foreach (UGUIDrag drag in uguiDrags) {
-            string key = drag.transform.parent != null ? drag.transform.parent.name : string.Empty;
-        }
 
         for (int i = 0; i < tools.Length; i++) {
             tools[i] = uguiDrags[i].gameObject;
