@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J16: the decorate popup, opened in Level1 and driven by the pointer.
+// The decorate popup, opened in Level1 and driven by the pointer.
 public class DecorateTests : EngineTest
 {
     class DoneSpy : MonoBehaviour

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J17, J18: a level's UI bars and drag tools, joined as a level scene joins them, with a stand-in level page and view controller.
+// A level's UI bars and drag tools, joined as a level scene joins them, with a stand-in level page and view controller.
 public class FrameworkTests : EngineTest
 {
     class Page : GamePageManager

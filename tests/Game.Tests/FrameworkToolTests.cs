@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 using static GameIndicatior;
 
-// J19 to J22: indicators, pause, effects and the small components, on objects built as a scene holds them.
+// Indicators, pause, effects and the small components, on objects built as a scene holds them.
 public class FrameworkToolTests : EngineTest
 {
     class LevelDirector : Director

@@ -30,7 +30,7 @@ public class Level1Tests : EngineTest
     }
 
     [Fact]
-    public void J4LevelButtons()
+    public void LevelButtonsOpenTheMapShareStoreAndHome()
     {
         StartLevel();
         Click("/Canvas/UI/Left_Top_Anchor/MapBtn");
@@ -61,7 +61,7 @@ public class Level1Tests : EngineTest
     }
 
     [Fact]
-    public void J5EggsPopInAndCrackToTheToy()
+    public void EggsPopInAndCrackToTheToy()
     {
         StartLevel();
         Assert.Equal(4, Count("sound Sounds/Tap/egg1"));
@@ -161,7 +161,7 @@ public class Level1Tests : EngineTest
     }
 
     [Fact]
-    public void J10ShareCapturesSavesAndShares()
+    public void ShareCapturesSavesAndShares()
     {
         int paused = 0, resumed = 0;
         Action onPause = () => paused++, onResume = () => resumed++;

@@ -24,7 +24,7 @@ public class Level2MachineTests : EngineTest
         Wait(2);
     }
 
-    // J8 from the select panel to Level3 with the red egg, which shows display 1 in the cover and machine.
+    // From the select panel to Level3 with the red egg, which shows display 1 in the cover and machine.
     [Fact]
     public void MachineMakesTheChosenEggAndGoesToLevel3()
     {

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J9: Level3's share eggs, one of them the player's own egg built from the Diy* values that Level2 saved.
+// Level3's share eggs, one of them the player's own egg built from the Diy* values that Level2 saved.
 public class Level3Tests : EngineTest
 {
     const string Deco = "toyegg/slots/eggs_1/diyegg/decoration/slots/";

@@ -13,7 +13,7 @@ public class PagesTests : EngineTest
     }
 
     [Fact]
-    public void J1_LaunchRestoresSettingsAndOpensHomeBehindTheLoadingScreen()
+    public void LaunchRestoresSettingsAndOpensHomeBehindTheLoadingScreen()
     {
         PlayerPrefs.SetInt("CurrentLv", 2);
         PlayerPrefs.SetInt("audio", 0);
@@ -32,7 +32,7 @@ public class PagesTests : EngineTest
     }
 
     [Fact]
-    public void J2_PlayWorksOnlyAfterTheIntroAndOpensTheMapWithAnAd()
+    public void PlayWorksOnlyAfterTheIntroAndOpensTheMapWithAnAd()
     {
         Load("HomePage");
         Click("/Canvas/btnPlay");
@@ -107,7 +107,7 @@ public class PagesTests : EngineTest
     }
 
     [Fact]
-    public void J3_MapSoundToggleAndTapOpensLevel1WithAnAdOnLoadStart()
+    public void MapSoundToggleAndTapOpensLevel1WithAnAdOnLoadStart()
     {
         UnlockManager.currentLv = 2;
         Load("MapPage");

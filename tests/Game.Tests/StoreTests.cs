@@ -24,7 +24,7 @@ public class StoreTests : EngineTest
     static bool Locked(ToolIconButton icon) => !icon.GetComponent<Toggle>().interactable;
 
     [Fact]
-    public void J11StoreUnlocksOnlyWhenPaid()
+    public void StoreUnlocksOnlyWhenPaid()
     {
         Load("Level1");
         Wait(4); // the eggs come in behind a blocker
