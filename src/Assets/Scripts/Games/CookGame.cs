@@ -720,7 +720,7 @@ namespace Level2
             if (this.confirmButton.transform.localScale == Vector3.zero)
             {
                 this.confirmButton.target.localScale = Vector3.one;
-                ShortcutExtensions.DOScale(this.confirmButton.transform, Vector3.one * 0.86f, 1f).SetEase<Tweener>(Ease.Linear).SetLoops<Tweener>(-1, LoopType.Yoyo);
+                this.confirmButton.transform.DOScale(Vector3.one * 0.86f, 1f).SetEase<Tweener>(Ease.Linear).SetLoops<Tweener>(-1, LoopType.Yoyo);
             }
         }
     }
